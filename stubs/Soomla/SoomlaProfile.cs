@@ -1,0 +1,92 @@
+// A plain stand-in for Soomla Profile's Facebook sign-in (Soomla, Soomla.Profile, Soomla.Store): no
+// network or Facebook is reached. A login signs in a local profile and an invite is reported sent,
+// each answer on a later frame as the phone's dialog would give it; with Fails set, both fail.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Soomla
+{
+    public static class SoomlaUtils
+    {
+        public static void LogDebug(string tag, string message) { Debug.Log(tag + " " + message); }
+    }
+}
+
+namespace Soomla.Store
+{
+    /// <summary>Only the namespace is used; no store is called.</summary>
+    public static class SoomlaStore { }
+}
+
+namespace Soomla.Profile
+{
+    public enum Provider { FACEBOOK, TWITTER, GOOGLE }
+
+    public enum SocialActionType { UPDATE_STATUS, UPDATE_STORY, UPLOAD_IMAGE, GET_CONTACTS, GET_FEED, INVITE }
+
+    public class UserProfile
+    {
+        public Provider Provider;
+        public string ProfileId, Username, FirstName, LastName, Email;
+    }
+
+    public static class ProfileEvents
+    {
+        public static Action<UserProfile, string> OnLoginFinished = delegate { };
+        public static Action<Provider, string, string> OnLoginFailed = delegate { };
+        public static Action<Provider, string> OnLoginCancelled = delegate { };
+        public static Action<Provider, string, List<string>, string> OnInviteFinished = delegate { };
+        public static Action<Provider, string, string> OnInviteFailed = delegate { };
+        public static Action<Provider, string> OnInviteCancelled = delegate { };
+        public static Action<Provider, SocialActionType, string> OnSocialActionFinished = delegate { };
+        public static Action<Provider, SocialActionType, string, string> OnSocialActionFailed = delegate { };
+        public static Action<Provider, SocialActionType, string> OnSocialActionCancelled = delegate { };
+    }
+
+    public static class SoomlaProfile
+    {
+        static readonly Dictionary<Provider, UserProfile> loggedIn = new Dictionary<Provider, UserProfile>();
+        /// <summary>When set, logins and invites fail.</summary>
+        public static bool Fails;
+
+        public static void Initialize() { Debug.Log("SoomlaProfile initialized"); }
+        public static bool IsLoggedIn(Provider provider) => loggedIn.ContainsKey(provider);
+        public static UserProfile GetStoredUserProfile(Provider provider) => loggedIn.TryGetValue(provider, out UserProfile p) ? p : null;
+        public static void Logout(Provider provider) { loggedIn.Remove(provider); }
+
+        public static void Login(Provider provider, string payload = "")
+        {
+            Host.Later(0f, () =>
+            {
+                if (Fails)
+                {
+                    ProfileEvents.OnLoginFailed(provider, "Login failed", payload);
+                    return;
+                }
+                var profile = new UserProfile
+                {
+                    Provider = provider, ProfileId = "fb-" + SystemInfo.deviceUniqueIdentifier, Username = "LocalPlayer",
+                    FirstName = "Local", LastName = "Player", Email = "player@localhost"
+                };
+                loggedIn[provider] = profile;
+                ProfileEvents.OnLoginFinished(profile, payload);
+            }, true);
+        }
+
+        public static void Invite(Provider provider, string inviteMessage, string dialogTitle = null, string payload = "")
+        {
+            Host.Later(0f, () =>
+            {
+                if (Fails) ProfileEvents.OnInviteFailed(provider, "Invite failed", payload);
+                else ProfileEvents.OnInviteFinished(provider, "request-1", new List<string> { "friend-1" }, payload);
+            }, true);
+        }
+
+        internal static void Reset()
+        {
+            loggedIn.Clear();
+            Fails = false;
+        }
+    }
+}
