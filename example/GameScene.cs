@@ -91,7 +91,6 @@ namespace Example
             Button("Retry", retryBox, retryPanel.OnRetry);
             Button("RetryMenu", retryBox, retryPanel.OnClose);
             Button("Share", retryBox, social.OnMultiShare);
-            Button("InviteFriends", retryBox, social.OnInviteFriends);
 
             UpgradePanel upgradePanel = UpgradePanelObject(canvas, message, true);
             MissionsPanel missionsPanel = MissionsPanelObject(canvas, true);
