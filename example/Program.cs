@@ -28,41 +28,43 @@ namespace Example
             string line;
             while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
             {
-                if (line.Trim().Length > 0) Console.WriteLine(Act(line.Trim()));
+                if (line.Trim().Length == 0) continue;
+                Console.WriteLine("> " + line.Trim());
+                string answer = Act(line.Trim());
+                if (answer != null) Console.WriteLine(answer);
             }
             if (Host.QuitRequested) Console.WriteLine("Application quit");
             PlayerPrefs.Save();
             return 0;
         }
 
-        /// <summary>One action of the player, then the frames that follow it.</summary>
+        /// <summary>One action of the player, then the frames that follow it; what it shows, if anything.</summary>
         public static string Act(string line)
         {
             string[] words = line.Split(' ', 2);
             string arg = words.Length > 1 ? words[1] : string.Empty;
-            string result = "> " + line;
             switch (words[0])
             {
                 case "click":
-                    if (!Host.Click(arg)) return result + ": no such object on screen";
+                    if (!Host.Click(arg)) return "  no such object on screen";
                     break;
                 case "tap": Host.Tap(); break;
                 case "key": Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), arg)); break;
                 case "wait":
                     Host.Run(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture));
-                    return result;
+                    return null;
                 case "touch":
-                    if (!Player.Touch(arg)) return result + ": nothing with that tag";
+                    if (!Player.Touch(arg)) return "  nothing with that tag";
                     break;
                 case "land":
-                    if (!Player.Land()) return result + ": no floor under the runner";
+                    if (!Player.Land()) return "  no floor under the runner";
                     break;
                 case "pause": Host.Pause(); break;
-                case "show": return result + "\n" + Show();
-                default: return result + ": unknown action (click NAME, tap, key KEY, wait SECONDS, touch TAG, land, pause, show)";
+                case "show": return Show();
+                default: return "  unknown action (click NAME, tap, key KEY, wait SECONDS, touch TAG, land, pause, show)";
             }
             Host.Step();
-            return result;
+            return null;
         }
 
         /// <summary>The name and text of every Text on screen.</summary>
