@@ -19,13 +19,8 @@ namespace com.shephertz.app42.paas.sdk.csharp
 
     public class App42Exception : Exception
     {
-        readonly int httpErrorCode, appErrorCode;
-        public App42Exception(string message, int httpErrorCode, int appErrorCode) : base(message)
-        {
-            this.httpErrorCode = httpErrorCode;
-            this.appErrorCode = appErrorCode;
-        }
-        public int GetHttpErrorCode() => httpErrorCode;
+        readonly int appErrorCode;
+        public App42Exception(string message, int appErrorCode) : base(message) { this.appErrorCode = appErrorCode; }
         public int GetAppErrorCode() => appErrorCode;
     }
 
@@ -68,7 +63,7 @@ namespace com.shephertz.app42.paas.sdk.csharp
             object answer;
             if (Application.internetReachability == NetworkReachability.NotReachable)
             {
-                answer = new App42Exception("No network: the App42 server can't be reached", 503, 1500);
+                answer = new App42Exception("No network: the App42 server can't be reached", 1500);
             }
             else
             {
@@ -93,7 +88,6 @@ namespace com.shephertz.app42.paas.sdk.csharp.user
     public class User : App42Response
     {
         public string userName, email;
-        public string GetUserName() => userName;
     }
 
     public class UserService
@@ -101,9 +95,9 @@ namespace com.shephertz.app42.paas.sdk.csharp.user
         public void CreateUser(string userName, string pwd, string emailId, App42CallBack callBack) =>
             Server.Request(callBack, data =>
             {
-                if (string.IsNullOrEmpty(userName)) throw new App42Exception("The request parameters are invalid. userName can not be empty.", 400, 1400);
+                if (string.IsNullOrEmpty(userName)) throw new App42Exception("The request parameters are invalid. userName can not be empty.", 1400);
                 if (data.Users.ContainsKey(userName))
-                    throw new App42Exception("The request parameters are invalid. Username '" + userName + "' already exists.", 400, 2001);
+                    throw new App42Exception("The request parameters are invalid. Username '" + userName + "' already exists.", 2001);
                 data.Users[userName] = emailId;
                 return new User { userName = userName, email = emailId };
             });
@@ -112,7 +106,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.user
             Server.Request(callBack, data =>
             {
                 if (userName == null || !data.Users.ContainsKey(userName))
-                    throw new App42Exception("User by the name '" + userName + "' does not exist.", 404, 2000);
+                    throw new App42Exception("User by the name '" + userName + "' does not exist.", 2000);
                 return new User { userName = userName, email = data.Users[userName] };
             });
     }
@@ -132,7 +126,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.game
             public double value;
             public string rank;
             public string GetUserName() => userName;
-            public double GetValue() => value;
+                public double GetValue() => value;
             public string GetRank() => rank;
         }
     }
@@ -143,7 +137,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.game
         public void SaveUserScore(string gameName, string userName, double gameScore, App42CallBack callBack) =>
             Server.Request(callBack, data =>
             {
-                if (string.IsNullOrEmpty(userName)) throw new App42Exception("The request parameters are invalid. userName can not be empty.", 400, 1400);
+                if (string.IsNullOrEmpty(userName)) throw new App42Exception("The request parameters are invalid. userName can not be empty.", 1400);
                 data.Scores.Add(new ServerData.ScoreRecord { Game = gameName, User = userName, Value = gameScore });
                 return new Game { name = gameName, scoreList = { new Game.Score { userName = userName, value = gameScore } } };
             });
@@ -157,7 +151,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.game
             Server.Request(callBack, data =>
             {
                 List<Game.Score> ranking = Ranking(data, gameName);
-                if (ranking.Count == 0) throw new App42Exception("Scores for the game with the name '" + gameName + "' do not exist.", 404, 3002);
+                if (ranking.Count == 0) throw new App42Exception("Scores for the game with the name '" + gameName + "' do not exist.", 3002);
                 return new Game { name = gameName, scoreList = ranking.Take(max).ToList() };
             });
 
@@ -165,7 +159,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.game
             Server.Request(callBack, data =>
             {
                 Game.Score own = Ranking(data, gameName).FirstOrDefault(s => s.userName == userName);
-                if (own == null) throw new App42Exception("Scores for the user '" + userName + "' do not exist.", 404, 3002);
+                if (own == null) throw new App42Exception("Scores for the user '" + userName + "' do not exist.", 3002);
                 return new Game { name = gameName, scoreList = { own } };
             });
     }
@@ -182,7 +176,6 @@ namespace com.shephertz.app42.paas.sdk.csharp.storage
         public class JSONDocument
         {
             public string docId, jsonDoc;
-            public string GetDocId() => docId;
             public string GetJsonDoc() => jsonDoc;
         }
     }
@@ -207,7 +200,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.storage
             var found = Collection(data, dbName, collectionName).Where(d =>
                 JsonDocument.Parse(d.Json).RootElement.TryGetProperty(key, out JsonElement v) && v.ToString() == value).ToList();
             if (found.Count == 0)
-                throw new App42Exception("Document by key '" + key + "' and value '" + value + "' does not exist.", 404, 2601);
+                throw new App42Exception("Document by key '" + key + "' and value '" + value + "' does not exist.", 2601);
             return found;
         }
 
@@ -223,7 +216,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.storage
             Server.Request(callBack, data =>
             {
                 var docs = Collection(data, dbName, collectionName);
-                if (docs.Count == 0) throw new App42Exception("No document in the collection '" + collectionName + "' exists.", 404, 2608);
+                if (docs.Count == 0) throw new App42Exception("No document in the collection '" + collectionName + "' exists.", 2608);
                 return Answer(dbName, collectionName, docs);
             });
 
@@ -261,7 +254,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.pushNotification
             Server.Request(callBack, data =>
             {
                 if (!data.DeviceTokens.TryGetValue(userName, out string token))
-                    throw new App42Exception("No device token is stored for the user '" + userName + "'.", 404, 1700);
+                    throw new App42Exception("No device token is stored for the user '" + userName + "'.", 1700);
                 App42PushPlugin.App42Push.Deliver(token, message);
                 return new PushNotification { userName = userName, deviceToken = token, message = message };
             });

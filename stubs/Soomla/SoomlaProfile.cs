@@ -7,10 +7,8 @@ using UnityEngine;
 
 namespace Soomla
 {
-    public static class SoomlaUtils
-    {
-        public static void LogDebug(string tag, string message) { Debug.Log(tag + " " + message); }
-    }
+    /// <summary>Only the namespace is used.</summary>
+    public static class SoomlaUtils { }
 }
 
 namespace Soomla.Store
@@ -52,7 +50,6 @@ namespace Soomla.Profile
 
         public static void Initialize() { Debug.Log("SoomlaProfile initialized"); }
         public static bool IsLoggedIn(Provider provider) => loggedIn.ContainsKey(provider);
-        public static UserProfile GetStoredUserProfile(Provider provider) => loggedIn.TryGetValue(provider, out UserProfile p) ? p : null;
         public static void Logout(Provider provider) { loggedIn.Remove(provider); }
 
         public static void Login(Provider provider, string payload = "")

@@ -20,9 +20,7 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time => (float)scaled;
         public static double timeAsDouble => scaled;
-        public static float unscaledTime => (float)unscaled;
         public static double unscaledTimeAsDouble => unscaled;
-        public static float realtimeSinceStartup => (float)unscaled;
         public static int frameCount { get; private set; }
 
         internal static void Advance(float dt)
@@ -159,13 +157,11 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Host.Log(message?.ToString() ?? "Null");
-        public static void LogWarning(object message) => Host.Log(message?.ToString() ?? "Null");
         public static void LogError(object message)
         {
             Host.Errors.Add(message?.ToString());
             Host.Log(message?.ToString() ?? "Null");
         }
-        public static void LogException(Exception e) => Host.ReportException(e);
     }
 
     /// <summary>Public fields of [Serializable] classes to and from JSON.</summary>
@@ -210,14 +206,10 @@ namespace UnityEngine
             Values.TryGetValue(key, out string v) && v.StartsWith(kind) ? v.Substring(2) : null;
 
         public static void SetInt(string key, int value) => Set(key, "i:" + value);
-        public static void SetFloat(string key, float value) => Set(key, "f:" + value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
         public static void SetString(string key, string value) => Set(key, "s:" + value);
         public static int GetInt(string key, int defaultValue = 0) => Get(key, "i:") is string v ? int.Parse(v) : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) =>
-            Get(key, "f:") is string v ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Get(key, "s:") ?? defaultValue;
         public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) { Values.Remove(key); dirty = true; }
         public static void DeleteAll() { Values.Clear(); dirty = true; }
 
         public static void Save()
@@ -373,7 +365,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public bool loop, mute, playOnAwake;
+        public bool loop, mute;
         public bool isPlaying { get; private set; }
         /// <summary>The clips played as one-shots, in order (a record of the stand-in).</summary>
         [NonSerialized] public readonly List<AudioClip> oneShots = new List<AudioClip>();
@@ -504,9 +496,6 @@ namespace UnityEngine
 
         public string url { get; }
         public bool isDone => fetch.IsCompleted;
-        public string error => fetch.IsFaulted ? fetch.Exception.InnerException.Message : null;
-        public byte[] bytes => fetch.IsCompletedSuccessfully ? fetch.Result : new byte[0];
-        public string text => System.Text.Encoding.UTF8.GetString(bytes);
         public Texture2D texture => new Texture2D(8, 8);
         public void Dispose() { }
     }

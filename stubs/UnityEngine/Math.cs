@@ -10,8 +10,6 @@ namespace UnityEngine
         public Vector2(float x, float y) { this.x = x; this.y = y; }
         public static Vector2 zero => new Vector2(0, 0);
         public static Vector2 one => new Vector2(1, 1);
-        public static Vector2 up => new Vector2(0, 1);
-        public static Vector2 right => new Vector2(1, 0);
         public float magnitude => (float)Math.Sqrt(x * x + y * y);
         public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
         public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
@@ -21,7 +19,6 @@ namespace UnityEngine
             if (dist <= maxDistanceDelta || dist == 0f) return target;
             return current + d / dist * maxDistanceDelta;
         }
-        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => a + (b - a) * Mathf.Clamp01(t);
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
         public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
@@ -49,16 +46,7 @@ namespace UnityEngine
         public static Vector3 right => new Vector3(1, 0, 0);
         public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
         public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-        {
-            Vector3 d = target - current;
-            float dist = d.magnitude;
-            if (dist <= maxDistanceDelta || dist == 0f) return target;
-            return current + d / dist * maxDistanceDelta;
-        }
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
         public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
@@ -90,7 +78,6 @@ namespace UnityEngine
         /// <summary>Unity's order: z, then x, then y.</summary>
         public static Quaternion Euler(float x, float y, float z) =>
             AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
-        public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
 
         public Vector3 eulerAngles
         {
@@ -129,8 +116,6 @@ namespace UnityEngine
         public static Color red => new Color(1, 0, 0);
         public static Color green => new Color(0, 1, 0);
         public static Color white => new Color(1, 1, 1);
-        public static Color clear => new Color(0, 0, 0, 0);
-        public static Color Lerp(Color x, Color y, float t) => LerpUnclamped(x, y, Mathf.Clamp01(t));
         public static Color LerpUnclamped(Color x, Color y, float t) =>
             new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
         public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
@@ -160,14 +145,9 @@ namespace UnityEngine
         public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0f, 1f);
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
-        public static float Abs(float f) => Math.Abs(f);
-        public static float Min(float a, float b) => Math.Min(a, b);
-        public static float Max(float a, float b) => Math.Max(a, b);
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-        public static float Sqrt(float f) => (float)Math.Sqrt(f);
-        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float MoveTowards(float current, float target, float maxDelta) =>
             Math.Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
     }
@@ -184,7 +164,5 @@ namespace UnityEngine
 
         /// <summary>The upper bound excluded; with max below min, the result lies in (max, min].</summary>
         public static int Range(int min, int max) => min == max ? min : min + (int)(rng.NextDouble() * (max - min));
-
-        public static float value => (float)rng.NextDouble();
     }
 }

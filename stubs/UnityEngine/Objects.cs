@@ -31,15 +31,6 @@ namespace UnityEngine
         /// original point into the copy.</summary>
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original);
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T copy = Instantiate(original);
-            Transform t = copy is GameObject g ? g.transform : ((Component)(Object)copy).transform;
-            t.position = position;
-            t.rotation = rotation;
-            return copy;
-        }
-
         /// <summary>Destroyed at the end of the frame, or after t seconds of game time.</summary>
         public static void Destroy(Object obj, float t = 0f) { if (!(obj is null)) Host.Destroy(obj, t); }
 
@@ -61,10 +52,6 @@ namespace UnityEngine
 
         public GameObject() : this("GameObject") { }
         public GameObject(string name) : this(name, true) { }
-        public GameObject(string name, params Type[] types) : this(name, true)
-        {
-            foreach (Type t in types) AddComponent(t);
-        }
         internal GameObject(string name, bool withTransform)
         {
             this.name = name;
@@ -136,8 +123,6 @@ namespace UnityEngine
             return default;
         }
 
-        public bool CompareTag(string t) => tag == t;
-
         /// <summary>An active object of the loaded scene by name.</summary>
         public static GameObject Find(string name) =>
             Host.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
@@ -160,7 +145,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
-        public bool CompareTag(string t) => owner.tag == t;
 
         /// <summary>Called by the stand-in when the component joins its object, and when it is destroyed.</summary>
         internal virtual void OnAttached() { }
@@ -191,12 +175,9 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public void StopCoroutine(IEnumerator routine) => Host.StopCoroutine(this, routine);
         public void StopAllCoroutines() => Host.StopCoroutine(this, null);
-        public void Invoke(string method, float time) =>
-            Host.Later(time, () => Host.Send(this, method));
-        public static void print(object message) => Debug.Log(message);
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized] private Transform parentTransform;
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
@@ -217,18 +198,6 @@ namespace UnityEngine
 
         public Transform parent { get => parentTransform; set => SetParent(value); }
         public Transform root => parentTransform == null ? this : parentTransform.root;
-        public int childCount => children.Count;
-        public Transform GetChild(int i) => children[i];
-        public Transform Find(string n)
-        {
-            Transform t = this;
-            foreach (string part in n.Split('/'))
-            {
-                t = t?.children.FirstOrDefault(c => c.name == part && !c.destroyed);
-            }
-            return t;
-        }
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
         internal IEnumerable<Transform> SelfAndDescendants()
         {
             yield return this;
@@ -250,10 +219,7 @@ namespace UnityEngine
             set => localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
         }
 
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
+        public Vector3 eulerAngles => rotation.eulerAngles;
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
 
@@ -284,14 +250,11 @@ namespace UnityEngine
         }
 
         public void Rotate(Vector3 axis, float angle) => localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
-        public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
         public void Translate(Vector3 translation) => position += rotation * translation;
     }
 
     public class RectTransform : Transform
     {
-        public Vector2 sizeDelta;
-
         /// <summary>No layout is done: the anchored position is the local position.</summary>
         public Vector2 anchoredPosition
         {
@@ -302,7 +265,4 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } }
 }

@@ -10,7 +10,6 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 
     /// <summary>Persistent listeners are the ones wired in the scene, as the Inspector does; they
     /// survive RemoveAllListeners, which removes only those added at run time.</summary>
@@ -21,10 +20,8 @@ namespace UnityEngine.Events
         [NonSerialized] List<UnityAction> runtime = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { runtime.Add(call); }
-        public void RemoveListener(UnityAction call) { runtime.Remove(call); }
         public void RemoveAllListeners() { runtime.Clear(); }
         public void AddPersistentListener(UnityAction call) { persistent.Add(call); }
-        public int GetPersistentEventCount() => persistent.Count;
 
         public void Invoke()
         {
