@@ -2,6 +2,7 @@
  * Plays the scene's sound effects and background music by name, as the player's settings allow,
  * and follows the settings as they are toggled.
  */
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -33,9 +34,11 @@ namespace Util
 			EventManager.GetInstance().OnMusicToggle -= OnMusicToggle;
 		}
 
-		private void Start()
+		private IEnumerator Start()
 		{
-			// The scene's music source holds the music the scene starts with.
+			// The menu loads the player's settings in its own Start, so the scene's music, which its
+			// music source holds, waits a frame for them.
+			yield return null;
 			PlayBackgroundMusic(musicSource.clip);
 		}
 

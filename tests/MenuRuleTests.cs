@@ -122,6 +122,23 @@ public class MenuRuleTests : GameTest
     }
 
     [Fact]
+    public void Saved_sound_and_music_settings_are_obeyed_from_the_start()
+    {
+        Player.IsSoundOn = false;
+        Player.IsMusicOn = false;
+        SaveData.SaveProgress();
+        Player.SetDefaults();
+        Load(Scenes.Menu);
+        Run(0.1f);
+        AudioSource[] sources = GameObject.Find("SoundManager").GetComponents<AudioSource>();
+        Assert.True(sources[0].isPlaying && sources[0].mute);
+        Click("Settings");
+        Assert.Empty(sources[1].oneShots);
+        Click("Music");
+        Assert.False(sources[0].mute);
+    }
+
+    [Fact]
     public void Reset_is_cancelled_with_No_and_restarts_the_time_bonus_with_Yes()
     {
         OpenMenu(500);

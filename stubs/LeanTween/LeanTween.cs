@@ -7,8 +7,7 @@ using UnityEngine;
 
 public enum LeanTweenType
 {
-    notUsed, once, clamp, linear, easeInSine, easeOutSine, easeInCubic, easeOutCubic, easeOutBack,
-    easeInOutElastic, easeSpring
+    linear, easeInSine, easeInCubic, easeOutBack, easeInOutElastic, easeSpring
 }
 
 public class LTDescr
@@ -44,9 +43,7 @@ public class LTDescr
         switch (ease)
         {
             case LeanTweenType.easeInSine: return 1f - Mathf.Cos(t * Mathf.PI / 2f);
-            case LeanTweenType.easeOutSine: return Mathf.Sin(t * Mathf.PI / 2f);
             case LeanTweenType.easeInCubic: return t * t * t;
-            case LeanTweenType.easeOutCubic: return 1f - Mathf.Pow(1f - t, 3f);
             case LeanTweenType.easeOutBack: return 1f + (s + 1f) * Mathf.Pow(t - 1f, 3f) + s * Mathf.Pow(t - 1f, 2f);
             case LeanTweenType.easeSpring:
                 return (Mathf.Sin(t * Mathf.PI * (0.2f + 2.5f * t * t * t)) * Mathf.Pow(1f - t, 2.2f) + t) * (1f + 1.2f * (1f - t));

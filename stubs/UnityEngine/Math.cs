@@ -160,7 +160,7 @@ namespace UnityEngine
         public static void InitState(int seed) { rng = new System.Random(seed); }
 
         /// <summary>Both bounds included.</summary>
-        public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
+        public static float Range(float min, float max) => min + (float)(rng.Next() / (double)(int.MaxValue - 1)) * (max - min);
 
         /// <summary>The upper bound excluded; with max below min, the result lies in (max, min].</summary>
         public static int Range(int min, int max) => min == max ? min : min + (int)(rng.NextDouble() * (max - min));
