@@ -81,6 +81,7 @@ public abstract class GameTest : IDisposable
         string errors = string.Join("\n", Host.Errors);
         Host.Reset();
         Network.Stop();
+        if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
         Assert.True(errors.Length == 0, errors);
     }
 }
