@@ -20,7 +20,6 @@ namespace Example
             com.shephertz.app42.paas.sdk.csharp.App42API.ServerFolder = Environment.GetEnvironmentVariable("APP42_SERVER_PATH") ??
                 Path.Combine(Path.GetDirectoryName(saves), "app42-server");
             if (!args.Contains("--offline")) Network.Start();
-            Host.Logged += Console.WriteLine;
             Host.SceneLoaded += name => Console.WriteLine("Scene loaded: " + name);
             Scenes.Register();
             Host.LoadScene(Scenes.Menu);
