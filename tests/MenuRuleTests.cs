@@ -28,7 +28,6 @@ public class MenuRuleTests : GameTest
         Assert.Equal("Not enough chips!", Text("MessagePanelText"));
         Assert.Equal(0, Player.ShieldUpgrade.CurrentLevel);
         Assert.Equal(50, Player.Coins);
-        Player.Coins = 2000;
         Player.MagnetUpgrade.CurrentLevel = 4;
         Player.MagnetUpgrade.CurrentUpgradeCost = 5000;
         Player.Coins = 5000;
