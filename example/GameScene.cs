@@ -17,18 +17,18 @@ namespace Example
             GameObject gameDataObject = Go("GameData");
             SoundManager sound = SoundManagerObject();
             GameObject explosion = Go("Explosion");
-            explosion.Add<ParticleSystem>();
-            VFXManager vfx = Go("VFXManager").Add<VFXManager>().Set("explosion", Host.MakePrefab(explosion));
-            GoogleAnalyticsV4 analytics = Go("GoogleAnalytics").Add<GoogleAnalyticsV4>();
-            Go("EventSystem").Add<EventSystem>();
+            explosion.AddComponent<ParticleSystem>();
+            VFXManager vfx = Go("VFXManager").AddComponent<VFXManager>().Set("explosion", Host.MakePrefab(explosion));
+            GoogleAnalyticsV4 analytics = Go("GoogleAnalytics").AddComponent<GoogleAnalyticsV4>();
+            Go("EventSystem").AddComponent<EventSystem>();
             Transform canvas = Ui("Canvas", null).transform;
             MessagePanel message = MessagePanelObject("MessagePanel", "MessageClose", canvas);
             MessagePanel wait = MessagePanelObject("WaitPanel", "WaitClose", canvas);
             ConfirmationPanel confirmation = ConfirmationPanelObject(canvas);
-            AdsManager ads = Go("AdsManager").Add<AdsManager>().Set("messagePanel", message);
-            SocialUI social = Go("SocialUI").Add<SocialUI>().Set("messagePanelAuto", wait).Set("messagePanelManual", message);
+            AdsManager ads = Go("AdsManager").AddComponent<AdsManager>().Set("messagePanel", message);
+            SocialUI social = Go("SocialUI").AddComponent<SocialUI>().Set("messagePanelAuto", wait).Set("messagePanelManual", message);
 
-            GameObjectsManager pools = Go("GameObjectsManager").Add<GameObjectsManager>()
+            GameObjectsManager pools = Go("GameObjectsManager").AddComponent<GameObjectsManager>()
                 .Set("platformPools", Pools((PlatformPrefab("Platform"), 8), (PlatformPrefab("SpacePlatform"), 8)))
                 .Set("elevatorPools", Pools((ElevatorPrefab(), 2)))
                 .Set("coinPools", Pools((Pickup("Coin", "Coin"), 20)))
@@ -45,34 +45,34 @@ namespace Example
             MainAgent mainAgent = PlayerObject();
             GameObject cameraObject = Go("MainCamera", null, 0f, 3f, "MainCamera");
             cameraObject.transform.position = new Vector3(0f, 3f, -10f);
-            cameraObject.Add<Camera>().orthographicSize = 7f;
-            CameraControl cameraControl = cameraObject.Add<CameraControl>();
+            cameraObject.AddComponent<Camera>().orthographicSize = 7f;
+            CameraControl cameraControl = cameraObject.AddComponent<CameraControl>();
             GameObject deathCam = Go("DeathCam", null, 0f, 0f, null, false);
-            deathCam.Add<Camera>().targetTexture = new RenderTexture(256, 256, 16);
+            deathCam.AddComponent<Camera>().targetTexture = new RenderTexture(256, 256, 16);
 
-            Go("WorldGenerator").Add<WorldGenerator>().Set("proceduralObjectStart", Go("WorldStart", null, -20f, 0f).transform)
+            Go("WorldGenerator").AddComponent<WorldGenerator>().Set("proceduralObjectStart", Go("WorldStart", null, -20f, 0f).transform)
                 .Set("xVariations", new List<float> { 0f, 6f, 10f }).Set("yVariations", new List<float> { -2f, -1f, 1f, 2f });
-            Go("Backgrounds").Add<Backgrounds>().Set("proceduralObjectStart", Go("BackgroundsStart", null, -40f, 0f).transform);
-            Go("Parallaxes").Add<Parallaxes>().Set("proceduralObjectStart", Go("ParallaxesStart", null, -40f, 0f).transform);
-            Go("ObstacleGenerator").Add<ObstacleGenerator>();
-            Go("DropsGenerator").Add<DropsGenerator>();
-            Go("TimeManager").Add<TimeManager>();
+            Go("Backgrounds").AddComponent<Backgrounds>().Set("proceduralObjectStart", Go("BackgroundsStart", null, -40f, 0f).transform);
+            Go("Parallaxes").AddComponent<Parallaxes>().Set("proceduralObjectStart", Go("ParallaxesStart", null, -40f, 0f).transform);
+            Go("ObstacleGenerator").AddComponent<ObstacleGenerator>();
+            Go("DropsGenerator").AddComponent<DropsGenerator>();
+            Go("TimeManager").AddComponent<TimeManager>();
 
             GameObject hud = Ui("HUD", canvas).gameObject;
             GameObject ghostObject = Go("Ghost", null, 0f, 6f);
             Collider(ghostObject, 1f, 2f, true);
-            ghostObject.Add<Animator>();
-            Ghost ghost = ghostObject.Add<Ghost>().Set("ghostName", Label("GhostName", ghostObject.transform)).Set("ghostRank", Label("GhostRank", ghostObject.transform));
-            Go("GameAI").Add<GameAI>().Set("ghost", ghostObject).Set("ghostComponent", ghost).Set("nextPlayer", Label("NextPlayer", hud.transform))
+            ghostObject.AddComponent<Animator>();
+            Ghost ghost = ghostObject.AddComponent<Ghost>().Set("ghostName", Label("GhostName", ghostObject.transform)).Set("ghostRank", Label("GhostRank", ghostObject.transform));
+            Go("GameAI").AddComponent<GameAI>().Set("ghost", ghostObject).Set("ghostComponent", ghost).Set("nextPlayer", Label("NextPlayer", hud.transform))
                 .Set("online", Ui("Online", hud.transform, false)).Set("offline", Ui("Offline", hud.transform, false));
 
-            TutorialPanel tutorialPanel = Ui("TutorialPanel", canvas, false).Add<TutorialPanel>();
+            TutorialPanel tutorialPanel = Ui("TutorialPanel", canvas, false).AddComponent<TutorialPanel>();
             tutorialPanel.Set("tutorialMessage", Label("TutorialMessage", tutorialPanel.transform));
-            Go("Tutorial").Add<Tutorial>().Set("tutorialEffect", Go("TutorialEffect", null, 0f, 0f, null, false)).Set("tutorialPanel", tutorialPanel)
+            Go("Tutorial").AddComponent<Tutorial>().Set("tutorialEffect", Go("TutorialEffect", null, 0f, 0f, null, false)).Set("tutorialPanel", tutorialPanel)
                 .Set("jumpArrow", Go("JumpArrow", null, 0f, 0f, null, false)).Set("doubleJumpArrow", Go("DoubleJumpArrow", null, 0f, 0f, null, false))
                 .Set("tutorialObstacle", Go("TutorialObstacle", null, 0f, 0.5f, null, false));
 
-            GameUI gameUI = Go("GameUI", canvas).Add<GameUI>();
+            GameUI gameUI = Go("GameUI", canvas).AddComponent<GameUI>();
             Button pause = Button("Pause", hud.transform, gameUI.OnPauseClick);
 
             RevivePanel revivePanel = Panel<RevivePanel>("RevivePanel", canvas, out Transform reviveBox);
@@ -83,7 +83,7 @@ namespace Example
             Button("Revive", reviveBox, revivePanel.OnRevive);
             Button("ReviveClose", reviveBox, revivePanel.OnClose);
             GameObject deathCamPanel = Ui("DeathCamPanel", reviveBox);
-            deathCamPanel.Add<DeathCamPanel>().Set("best", Label("DeathCamBest", deathCamPanel.transform));
+            deathCamPanel.AddComponent<DeathCamPanel>().Set("best", Label("DeathCamBest", deathCamPanel.transform));
 
             RetryPanel retryPanel = Panel<RetryPanel>("RetryPanel", canvas, out Transform retryBox);
             retryPanel.Set("droplets", Label("RetryDroplets", retryBox)).Set("coins", Label("RetryChips", retryBox))
@@ -105,9 +105,9 @@ namespace Example
                 .Set("retryPanel", retryPanel.gameObject).Set("upgradePanel", upgradePanel.gameObject)
                 .Set("missionsPanel", missionsPanel.gameObject).Set("pausePanel", pausePanel.gameObject).Set("pauseButton", pause)
                 .Set("deathCam", deathCam).Set("confirmationPanel", confirmation)
-                .Set("missionsScrollBar", Ui("MissionsScrollbar", hud.transform).Add<Scrollbar>());
+                .Set("missionsScrollBar", Ui("MissionsScrollbar", hud.transform).AddComponent<Scrollbar>());
 
-            gameDataObject.Add<GameData>().Set("soundManager", sound).Set("vfxManager", vfx).Set("gameObjsManager", pools)
+            gameDataObject.AddComponent<GameData>().Set("soundManager", sound).Set("vfxManager", vfx).Set("gameObjsManager", pools)
                 .Set("mainAgent", mainAgent).Set("cameraControl", cameraControl).Set("ghost", ghost).Set("adsMngr", ads)
                 .Set("googleAnalytics", analytics);
         }
@@ -127,40 +127,40 @@ namespace Example
 
             GameObject agent = Go("Agent", main.transform, -6f, 1f, "Player");
             agent.layer = playerLayer;
-            agent.Add<Rigidbody2D>();
+            agent.AddComponent<Rigidbody2D>();
             Collider(agent, 1f, 2f);
-            agent.Add<Animator>();
-            Agent agentScript = agent.Add<Agent>().Set("cameraTarget", Go("AgentCameraTarget", agent.transform, 6f, 0f).transform);
+            agent.AddComponent<Animator>();
+            Agent agentScript = agent.AddComponent<Agent>().Set("cameraTarget", Go("AgentCameraTarget", agent.transform, 6f, 0f).transform);
 
             GameObject magnet = Go("AgentMagnet", agent.transform, 0f, 0f, null, false);
-            magnet.Add<AgentMagnet>();
+            magnet.AddComponent<AgentMagnet>();
             GameObject magnetParticle = Go("MagnetParticle", magnet.transform, 0f, 0f, null, false);
             GameObject shield = Go("AgentShield", agent.transform, 0f, 0f, null, false);
             Collider(shield, 3f, 3f, true);
-            SpriteRenderer shieldRenderer = shield.Add<SpriteRenderer>();
-            shield.Add<AgentShield>();
+            SpriteRenderer shieldRenderer = shield.AddComponent<SpriteRenderer>();
+            shield.AddComponent<AgentShield>();
             GameObject shieldParticle = Go("ShieldParticle", shield.transform, 0f, 0f, null, false);
             GameObject invisibility = Go("AgentInvisibility", agent.transform, 0f, 0f, null, false);
-            invisibility.Add<AgentInvisibility>().Set("agent", agentScript);
+            invisibility.AddComponent<AgentInvisibility>().Set("agent", agentScript);
             GameObject invisibilityParticle = Go("InvisibilityParticle", invisibility.transform, 0f, 0f, null, false);
 
             GameObject jetPack = Form("AgentJetPack", main.transform, true);
             GameObject jetPackParticle = Go("JetPackParticle", jetPack.transform);
-            jetPackParticle.Add<ParticleSystem>();
-            jetPack.Add<AgentJetPack>().Set("cameraTarget", Go("JetPackCameraTarget", jetPack.transform, 6f, 0f).transform)
+            jetPackParticle.AddComponent<ParticleSystem>();
+            jetPack.AddComponent<AgentJetPack>().Set("cameraTarget", Go("JetPackCameraTarget", jetPack.transform, 6f, 0f).transform)
                 .Set("agentParticle", jetPackParticle);
 
             GameObject rocket = Form("AgentRocket", main.transform, false);
             rocket.GetComponent<BoxCollider2D>().isTrigger = true;
-            rocket.Add<AgentRocket>().Set("cameraTarget", Go("RocketCameraTarget", rocket.transform, 6f, 0f).transform)
+            rocket.AddComponent<AgentRocket>().Set("cameraTarget", Go("RocketCameraTarget", rocket.transform, 6f, 0f).transform)
                 .Set("agentParticle", Go("RocketParticle", rocket.transform));
 
             GameObject rollerBlades = Form("AgentRollerBlades", main.transform, true);
             GameObject rollerBladesParticle = Go("RollerBladesParticle", rollerBlades.transform, 0f, 0f, null, false);
-            rollerBlades.Add<AgentRollerBlades>().Set("cameraTarget", Go("RollerBladesCameraTarget", rollerBlades.transform, 6f, 0f).transform)
+            rollerBlades.AddComponent<AgentRollerBlades>().Set("cameraTarget", Go("RollerBladesCameraTarget", rollerBlades.transform, 6f, 0f).transform)
                 .Set("rollerBladeEffect", Go("BladeEffect", rollerBlades.transform).transform);
 
-            return main.Add<MainAgent>().Set("agent", agent).Set("agentJetPack", jetPack).Set("agentRollerBlades", rollerBlades)
+            return main.AddComponent<MainAgent>().Set("agent", agent).Set("agentJetPack", jetPack).Set("agentRollerBlades", rollerBlades)
                 .Set("agentRocket", rocket).Set("agentMagnet", magnet).Set("agentShield", shield).Set("agentInvisibility", invisibility)
                 .Set("shieldRenderer", shieldRenderer).Set("rollerBladesRenderer", rollerBlades.GetComponent<SpriteRenderer>())
                 .Set("shieldParticle", shieldParticle).Set("magnetParticle", magnetParticle)
@@ -171,15 +171,15 @@ namespace Example
         {
             GameObject form = Go(name, parent, 0f, 1f, "Player", false);
             form.layer = LayerMask.NameToLayer("Player");
-            if (body) form.Add<Rigidbody2D>();
+            if (body) form.AddComponent<Rigidbody2D>();
             Collider(form, 1f, 2f);
-            form.Add<Animator>();
-            form.Add<SpriteRenderer>();
+            form.AddComponent<Animator>();
+            form.AddComponent<SpriteRenderer>();
             return form;
         }
 
         static T Piece<T>(GameObject root, string type, float endX, float endY = 0f) where T : BaseProceduralObject =>
-            root.Add<T>().Set("objectType", type).Set("endPoint", Go("EndPoint", root.transform, endX, endY).transform)
+            root.AddComponent<T>().Set("objectType", type).Set("endPoint", Go("EndPoint", root.transform, endX, endY).transform)
                 .Set("connectingObjects", new List<BaseProceduralObject>());
 
         /// <summary>A 30-unit platform from its root, its floor's top at the root's height.</summary>
@@ -208,7 +208,7 @@ namespace Example
             var starts = new List<Transform>();
             for (int i = 0; i < 4; i++) starts.Add(Go("BgStart" + i, e.transform, 10f, 0f).transform);
             Piece<Elevator>(e, "Elevator", 20f).Set("safeSpot", Go("SafeSpot", e.transform, 2f, 1f).transform)
-                .Set("animator", e.Add<Animator>()).Set("center", Go("Center", e.transform, 10f, 1f).transform).Set("elevator", car.transform)
+                .Set("animator", e.AddComponent<Animator>()).Set("center", Go("Center", e.transform, 10f, 1f).transform).Set("elevator", car.transform)
                 .Set("elevatorExtended", new ElevatorExtented().Set("platform", exit.transform)).Set("bgStarts", starts)
                 .Set("stations", new List<GameObject> { Go("StationUp", e.transform), Go("StationDown", e.transform) })
                 .Set("beginStations", new List<GameObject> { Go("BeginStationSpace", e.transform), Go("BeginStationBase", e.transform) })
@@ -241,7 +241,7 @@ namespace Example
             GameObject body = Go(type + "Body", o.transform, 0f, 1f, bodyTag);
             body.layer = LayerMask.NameToLayer("Obstacle");
             Collider(body, 3f, 2f);
-            if (type == "Meteor") body.Add<RockRotation>();
+            if (type == "Meteor") body.AddComponent<RockRotation>();
             var tyres = new List<Transform>();
             if (type == "ForkLift") for (int i = 0; i < 2; i++) tyres.Add(Go("Tyre" + i, body.transform, i * 2f - 1f, -1f).transform);
             Piece<MovingObstacle>(o, type, 0f).Set("speed", speed).Set("tyres", tyres).Set("obstacleT", body.transform)
@@ -259,7 +259,7 @@ namespace Example
                 c.layer = LayerMask.NameToLayer("Obstacle");
                 colliders.Add(Collider(c, 2f, part == "Top" ? 0.2f : 1.8f));
             }
-            Piece<WoodenBox>(b, "Box", 0f).Set("boxanimator", b.Add<Animator>()).Set("sideCollider", colliders[0]).Set("topCollider", colliders[1]);
+            Piece<WoodenBox>(b, "Box", 0f).Set("boxanimator", b.AddComponent<Animator>()).Set("sideCollider", colliders[0]).Set("topCollider", colliders[1]);
             return Host.MakePrefab(b);
         }
 
@@ -272,7 +272,7 @@ namespace Example
                 GameObject rock = Go("Rock" + i, r.transform, 0f, 0f, "Rock");
                 rock.layer = LayerMask.NameToLayer("Obstacle");
                 Collider(rock, 2f, 2f);
-                rock.Add<RockRotation>();
+                rock.AddComponent<RockRotation>();
                 rocks.Add(rock);
             }
             Piece<Rock>(r, "Rock", 0f).Set("rocks", rocks);
@@ -284,7 +284,7 @@ namespace Example
         static GameObject Backdrop(string type, float endX, float endY = 0f)
         {
             GameObject b = Go(type);
-            if (type == "UnderwaterBG") Go("Fish", b.transform, 10f, 5f).Add<Animator>().gameObject.Add<FishAnimation>();
+            if (type == "UnderwaterBG") Go("Fish", b.transform, 10f, 5f).AddComponent<Animator>().gameObject.AddComponent<FishAnimation>();
             if (type != "SpaceParallax")
             {
                 Piece<BaseProceduralObject>(b, type, endX, endY);

@@ -29,19 +29,19 @@ namespace Example
         {
             GameObject menuDataObject = Go("MenuData");
             SoundManager sound = SoundManagerObject();
-            GoogleAnalyticsV4 analytics = Go("GoogleAnalytics").Add<GoogleAnalyticsV4>();
-            Go("MainCamera", null, 0f, 0f, "MainCamera").Add<Camera>().transform.position = new Vector3(0f, 0f, -10f);
-            Go("EventSystem").Add<EventSystem>();
-            Go("SoomlaInitialization").Add<SoomlaInitialization>();
+            GoogleAnalyticsV4 analytics = Go("GoogleAnalytics").AddComponent<GoogleAnalyticsV4>();
+            Go("MainCamera", null, 0f, 0f, "MainCamera").AddComponent<Camera>().transform.position = new Vector3(0f, 0f, -10f);
+            Go("EventSystem").AddComponent<EventSystem>();
+            Go("SoomlaInitialization").AddComponent<SoomlaInitialization>();
             Transform canvas = Ui("Canvas", null).transform;
 
             MessagePanel message = MessagePanelObject("MessagePanel", "MessageClose", canvas);
             MessagePanel wait = MessagePanelObject("WaitPanel", "WaitClose", canvas);
             ConfirmationPanel confirmation = ConfirmationPanelObject(canvas);
-            AdsManager ads = Go("AdsManager").Add<AdsManager>().Set("messagePanel", message);
-            Go("PushRegistration").Add<PushRegistration>().DebugText = Label("PushDebugText", canvas);
+            AdsManager ads = Go("AdsManager").AddComponent<AdsManager>().Set("messagePanel", message);
+            Go("PushRegistration").AddComponent<PushRegistration>().DebugText = Label("PushDebugText", canvas);
 
-            MainMenu menu = Go("MainMenu", canvas).Add<MainMenu>();
+            MainMenu menu = Go("MainMenu", canvas).AddComponent<MainMenu>();
             var topStrip = (RectTransform)Ui("TopStrip", canvas).transform;
             var midStrip = (RectTransform)Ui("MidStrip", canvas).transform;
             var buttonStrip = (RectTransform)Ui("ButtonStrip", canvas).transform;
@@ -52,7 +52,7 @@ namespace Example
             Button settings = Button("Settings", buttonStrip, menu.OnSettings);
             Button leaderboard = Button("Leaderboard", buttonStrip, menu.OnLeaderBoard);
             Button timeBonus = Button("TimeBonus", buttonStrip, menu.OnTimeBonus);
-            InputField score = Ui("ScoreToSubmit", canvas).Add<InputField>();
+            InputField score = Ui("ScoreToSubmit", canvas).AddComponent<InputField>();
             score.text = "120";
             Button("SubmitScore", canvas, menu.OnSubmitScore);
             Button("CurrencyInc", canvas, menu.OnCurrencyInc);
@@ -64,9 +64,9 @@ namespace Example
             for (int i = 0; i < offers.GetLength(0); i++)
             {
                 GameObject offer = Ui("Offer" + (i + 1), bankBox);
-                offer.Add<BankUI>().Set("dropletReward", offers[i, 0]).Set("cost", offers[i, 1])
+                offer.AddComponent<BankUI>().Set("dropletReward", offers[i, 0]).Set("cost", offers[i, 1])
                     .Set("droplets", Label("Offer" + (i + 1) + "Droplets", offer.transform)).Set("coins", Label("Offer" + (i + 1) + "Chips", offer.transform));
-                offer.Add<ButtonSound>();
+                offer.AddComponent<ButtonSound>();
             }
             Button("WatchAd", bankBox, ads.WatchAdInBank);
             Button("BankClose", bankBox, bankPanel.OnClose);
@@ -94,7 +94,7 @@ namespace Example
 
             LeaderboardPanel leaderboardPanel = Panel<LeaderboardPanel>("LeaderboardPanel", canvas, out Transform boardBox);
             GameObject row = Ui("LeaderboardRow", null);
-            row.Add<LeaderboardUI>().Set("rankText", Label("RowRank", row.transform)).Set("profileImage", Picture("RowPhoto", row.transform))
+            row.AddComponent<LeaderboardUI>().Set("rankText", Label("RowRank", row.transform)).Set("profileImage", Picture("RowPhoto", row.transform))
                 .Set("userNameText", Label("RowName", row.transform)).Set("distanceText", Label("RowDistance", row.transform))
                 .Set("hardDrive", Ui("RowFirst", row.transform, false));
             leaderboardPanel.Set("droplets", Label("LeaderboardDroplets", boardBox)).Set("coins", Label("LeaderboardChips", boardBox))
@@ -108,15 +108,15 @@ namespace Example
             GameObject nextReward = Ui("NextReward", bonusBox);
             GameObject bonusReward = Ui("BonusDroplets", bonusBox);
             timeBonusPanel.Set("droplets", Label("TimeBonusDroplets", bonusBox)).Set("coins", Label("TimeBonusChips", bonusBox))
-                .Set("nextTimeBonus", Label("NextTimeBonus", nextReward.transform)).Set("animator", bonusBox.gameObject.Add<Animator>())
+                .Set("nextTimeBonus", Label("NextTimeBonus", nextReward.transform)).Set("animator", bonusBox.gameObject.AddComponent<Animator>())
                 .Set("coverPanel", Ui("Cover", bonusBox, false)).Set("dropletReward", bonusReward)
                 .Set("rewardText", Label("BonusReward", bonusReward.transform)).Set("nextRewardCount", Label("NextRewardCount", nextReward.transform))
                 .Set("nextReward", nextReward);
             Button("TimeBonusClose", bonusBox, timeBonusPanel.OnClose);
-            TimeBonusHandler timeBonusHandler = Go("TimeBonusHandler").Add<TimeBonusHandler>().Set("timeBonusPanel", timeBonusPanel);
+            TimeBonusHandler timeBonusHandler = Go("TimeBonusHandler").AddComponent<TimeBonusHandler>().Set("timeBonusPanel", timeBonusPanel);
 
             JoinLeaderboardPanel joinPanel = Panel<JoinLeaderboardPanel>("JoinLeaderboardPanel", canvas, out Transform joinBox);
-            InputField nameField = Ui("NameField", joinBox).Add<InputField>();
+            InputField nameField = Ui("NameField", joinBox).AddComponent<InputField>();
             nameField.text = "Runner";
             joinPanel.Set("nameField", nameField).Set("messagePanelManual", message).Set("messagePanelAuto", wait)
                 .Set("userNameError", Label("UserNameError", joinBox));
@@ -127,8 +127,8 @@ namespace Example
 
             GameObject tutorialPanel = Ui("MenuTutorialPanel", canvas, false);
             GameObject tapIcon = Ui("TapIcon", tutorialPanel.transform);
-            tutorialPanel.Add<TutorialTap>().Set("tapIcon", tapIcon).Set("tapEffectIcon", Ui("TapEffect", tapIcon.transform));
-            Go("TutorialMenu").Add<TutorialMenu>().Set("tutorialPanel", tutorialPanel).Set("tapIcon", tapIcon)
+            tutorialPanel.AddComponent<TutorialTap>().Set("tapIcon", tapIcon).Set("tapEffectIcon", Ui("TapEffect", tapIcon.transform));
+            Go("TutorialMenu").AddComponent<TutorialMenu>().Set("tutorialPanel", tutorialPanel).Set("tapIcon", tapIcon)
                 .Set("bankButton", bank).Set("upgradeButton", upgrades)
                 .Set("otherButtons", new List<Button> { play, missions, settings, leaderboard, timeBonus });
 
@@ -143,7 +143,7 @@ namespace Example
                 .Set("bankReadyIcon", Ui("BankReadyIcon", bank.transform, false)).Set("upgradeReadyIcon", Ui("UpgradeReadyIcon", upgrades.transform, false))
                 .Set("scoreToSubmit", score);
 
-            menuDataObject.Add<MenuData>().Set("soundManager", sound).Set("googleAnalytics", analytics).Set("mMenu", menu)
+            menuDataObject.AddComponent<MenuData>().Set("soundManager", sound).Set("googleAnalytics", analytics).Set("mMenu", menu)
                 .Set("timeBonusHandler", timeBonusHandler);
         }
 
@@ -152,13 +152,13 @@ namespace Example
         static SoundManager SoundManagerObject()
         {
             GameObject go = Go("SoundManager");
-            AudioSource music = go.Add<AudioSource>();
+            AudioSource music = go.AddComponent<AudioSource>();
             music.clip = Clip("Normal");
             var sounds = new List<AudioClip>();
             foreach (string name in new[] { "Death", "Blast", "Pickup", "Panel", "Button", "LiftBell", "MissileAlert", "Missile" }) sounds.Add(Clip(name));
             var musics = new List<AudioClip> { music.clip };
             foreach (string name in new[] { "Lift", "Space", "Underwater" }) musics.Add(Clip(name));
-            return go.Add<SoundManager>().Set("soundSource", go.Add<AudioSource>()).Set("musicSource", music)
+            return go.AddComponent<SoundManager>().Set("soundSource", go.AddComponent<AudioSource>()).Set("musicSource", music)
                 .Set("soundClips", sounds).Set("musicClips", musics);
         }
 
@@ -167,7 +167,7 @@ namespace Example
         {
             GameObject panel = Ui(name, parent, false);
             container = Ui(name + "Container", panel.transform).transform;
-            return panel.Add<T>().Set("containerRect", (RectTransform)container);
+            return panel.AddComponent<T>().Set("containerRect", (RectTransform)container);
         }
 
         static MessagePanel MessagePanelObject(string name, string closeName, Transform parent)
@@ -198,7 +198,7 @@ namespace Example
             foreach (var kind in handlers)
             {
                 Button button = Button("Upgrade" + kind.Key, box, kind.Value);
-                UpgradeButton upgrade = button.gameObject.Add<UpgradeButton>().Set("coin", Picture(kind.Key + "Chip", button.transform))
+                UpgradeButton upgrade = button.gameObject.AddComponent<UpgradeButton>().Set("coin", Picture(kind.Key + "Chip", button.transform))
                     .Set("costText", Label(kind.Key + "Cost", button.transform));
                 string lower = char.ToLower(kind.Key[0]) + kind.Key.Substring(1);
                 panel.Set(lower + "Slider", Picture(kind.Key + "Slider", box)).Set(lower + "UpgradeButton", upgrade);
@@ -212,7 +212,7 @@ namespace Example
             MissionsPanel panel = Panel<MissionsPanel>("MissionsPanel", parent, out Transform box);
             GameObject row = Ui("MissionRow", null);
             GameObject reward = Ui("MissionReward", row.transform);
-            row.Add<MissionUI>().Set("contentText", Label("MissionContent", row.transform)).Set("check", Ui("MissionCheck", row.transform))
+            row.AddComponent<MissionUI>().Set("contentText", Label("MissionContent", row.transform)).Set("check", Ui("MissionCheck", row.transform))
                 .Set("rewardContent", reward).Set("dropletReward", Label("MissionDroplets", reward.transform));
             GameObject dropletReward = Ui("MissionsReward", box);
             panel.Set("droplets", Label("MissionsDroplets", box)).Set("coins", Label("MissionsChips", box))

@@ -15,12 +15,12 @@ public class TweenTests : GameTest
         Host.RegisterScene("TweenDemos", 9, () =>
         {
             GameObject button = Ui("Button", Ui("Canvas", null).transform);
-            button.Add<Image>();
-            ui = Go("UIExample").Add<UIExampleCS>();
+            button.AddComponent<Image>();
+            ui = Go("UIExample").AddComponent<UIExampleCS>();
             ui.button = (RectTransform)button.transform;
-            cancel = Go("Cancel").Add<TempTestingCancel>();
+            cancel = Go("Cancel").AddComponent<TempTestingCancel>();
             sphere = Go("Sphere1");
-            Go("Rigidbody").Add<TestingRigidbodyCS>();
+            Go("Rigidbody").AddComponent<TestingRigidbodyCS>();
         });
         Load("TweenDemos");
         Run(1f);
