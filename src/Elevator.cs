@@ -7,7 +7,6 @@
  * region. Every frame it also moves an overlapping ghost by 100 units between regions.
  */
 using UnityEngine;
-using Util;
 using System.Collections;
 using System.Collections.Generic;
 

@@ -4,7 +4,6 @@
  * and Start when it comes first in the scene.
  */
 using UnityEngine;
-using Util;
 
 public class MenuData : MonoBehaviour
 {

@@ -6,86 +6,83 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace Util
+public class SoundManager : MonoBehaviour
 {
-	public class SoundManager : MonoBehaviour
+	[SerializeField]
+	private AudioSource soundSource;
+
+	[SerializeField]
+	private AudioSource musicSource;
+
+	[SerializeField]
+	private List<AudioClip> soundClips;
+
+	[SerializeField]
+	private List<AudioClip> musicClips;
+
+	private void OnEnable()
 	{
-		[SerializeField]
-		private AudioSource soundSource;
+		EventManager.GetInstance().OnSoundToggle += OnSoundToggle;
+		EventManager.GetInstance().OnMusicToggle += OnMusicToggle;
+	}
 
-		[SerializeField]
-		private AudioSource musicSource;
+	private void OnDisable()
+	{
+		EventManager.GetInstance().OnSoundToggle -= OnSoundToggle;
+		EventManager.GetInstance().OnMusicToggle -= OnMusicToggle;
+	}
 
-		[SerializeField]
-		private List<AudioClip> soundClips;
+	private IEnumerator Start()
+	{
+		// The menu loads the player's settings in its own Start, so the scene's music, which its
+		// music source holds, waits a frame for them.
+		yield return null;
+		PlayBackgroundMusic(musicSource.clip);
+	}
 
-		[SerializeField]
-		private List<AudioClip> musicClips;
+	private void OnSoundToggle(bool _isOn)
+	{
+		soundSource.mute = !_isOn;
+	}
 
-		private void OnEnable()
-		{
-			EventManager.GetInstance().OnSoundToggle += OnSoundToggle;
-			EventManager.GetInstance().OnMusicToggle += OnMusicToggle;
-		}
+	private void OnMusicToggle(bool _isOn)
+	{
+		musicSource.mute = !_isOn;
+	}
 
-		private void OnDisable()
-		{
-			EventManager.GetInstance().OnSoundToggle -= OnSoundToggle;
-			EventManager.GetInstance().OnMusicToggle -= OnMusicToggle;
-		}
+	public AudioClip GetAudioClipByName(string _name)
+	{
+		return soundClips.Find(clip => clip.name == _name);
+	}
 
-		private IEnumerator Start()
-		{
-			// The menu loads the player's settings in its own Start, so the scene's music, which its
-			// music source holds, waits a frame for them.
-			yield return null;
-			PlayBackgroundMusic(musicSource.clip);
-		}
+	public AudioClip GetBGMusicClipByName(string _name)
+	{
+		return musicClips.Find(clip => clip.name == _name);
+	}
 
-		private void OnSoundToggle(bool _isOn)
-		{
-			soundSource.mute = !_isOn;
-		}
+	public void PlaySound(AudioClip _clip, float _volume)
+	{
+		if (!PlayerData.GetInstance().IsSoundOn)
+			return;
+		soundSource.PlayOneShot(_clip, _volume);
+	}
 
-		private void OnMusicToggle(bool _isOn)
-		{
-			musicSource.mute = !_isOn;
-		}
+	/// <summary>A looping source on the object, such as a missile's engine.</summary>
+	public void PlaySoundOnObject(AudioClip _clip, float _volume, GameObject _object)
+	{
+		AudioSource source = _object.AddComponent<AudioSource>();
+		source.clip = _clip;
+		source.volume = _volume;
+		source.loop = true;
+		source.mute = !PlayerData.GetInstance().IsSoundOn;
+		source.Play();
+	}
 
-		public AudioClip GetAudioClipByName(string _name)
-		{
-			return soundClips.Find(clip => clip.name == _name);
-		}
-
-		public AudioClip GetBGMusicClipByName(string _name)
-		{
-			return musicClips.Find(clip => clip.name == _name);
-		}
-
-		public void PlaySound(AudioClip _clip, float _volume)
-		{
-			if (!PlayerData.GetInstance().IsSoundOn)
-				return;
-			soundSource.PlayOneShot(_clip, _volume);
-		}
-
-		/// <summary>A looping source on the object, such as a missile's engine.</summary>
-		public void PlaySoundOnObject(AudioClip _clip, float _volume, GameObject _object)
-		{
-			AudioSource source = _object.AddComponent<AudioSource>();
-			source.clip = _clip;
-			source.volume = _volume;
-			source.loop = true;
-			source.mute = !PlayerData.GetInstance().IsSoundOn;
-			source.Play();
-		}
-
-		public void PlayBackgroundMusic(AudioClip _clip)
-		{
-			musicSource.clip = _clip;
-			musicSource.loop = true;
-			musicSource.mute = !PlayerData.GetInstance().IsMusicOn;
-			musicSource.Play();
-		}
+	public void PlayBackgroundMusic(AudioClip _clip)
+	{
+		musicSource.clip = _clip;
+		musicSource.loop = true;
+		musicSource.mute = !PlayerData.GetInstance().IsMusicOn;
+		musicSource.Play();
 	}
 }

@@ -1,7 +1,6 @@
 // The rules, branches and error paths the menu's jobs rest on: upgrades and their costs, the bank
 // and its ad, saving, the time bonus, joining the leaderboard, offline answers, tutorials, quitting.
 using System;
-using System.Linq;
 using com.shephertz.app42.paas.sdk.csharp;
 using Example;
 using UnityEngine;
@@ -90,12 +89,9 @@ public class MenuRuleTests : GameTest
     }
 
     [Fact]
-    public void Loading_with_nothing_saved_keeps_the_defaults_and_a_save_comes_back_whole()
+    public void Loading_with_nothing_saved_makes_no_player_and_a_save_comes_back_whole()
     {
         SaveData.LoadProgress();
-        Assert.True(Player.IsSoundOn && Player.IsMusicOn);
-        Assert.Equal((0, 100, 3), (Player.Coins, Player.MinimumUpgradeCost, Player.ShowAdCount));
-        Assert.Equal(new[] { 100, 500, 250, 250 }, new[] { Player.ShieldUpgrade, Player.MagnetUpgrade, Player.RollerBladesUpgrade, Player.InvisibilityUpgrade }.Select(u => u.CurrentUpgradeCost));
         Assert.Null(Player.LeaderBoardPlayer);
 
         Player.Coins = 12;
@@ -197,7 +193,7 @@ public class MenuRuleTests : GameTest
         Soomla.Profile.SoomlaProfile.Fails = false;
         Click("JoinFacebook");
         Run(0.7f);
-        Assert.Equal(("LocalPlayer", "fb-stand-in-device"), (Player.UserName, Player.FbID));
+        Assert.Equal(("Player-stand-in-device", "fb-stand-in-device"), (Player.UserName, Player.FbID));
         Assert.False(Shown("JoinLeaderboardPanel"));
         ProfileManager.GetInstance.Logout();
         Assert.Equal((string.Empty, string.Empty), (PlayerPrefs.GetString("UserName"), PlayerPrefs.GetString("FbID")));

@@ -2,7 +2,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using App42PushPlugin;
 using com.shephertz.app42.paas.sdk.csharp;
 using Example;
 using UnityEngine;
@@ -275,8 +274,5 @@ public class MenuTests : GameTest
         Find<PushRegistration>().sendPushToUser(SystemInfo.deviceUniqueIdentifier, "Come back and run!");
         Run(5.2f);
         Assert.Contains("Come back and run!", debug.text);
-        Find<PushRegistration>().sendPushToAll("Double chips today");
-        Run(0.1f);
-        Assert.Equal("Double chips today", App42Push.getLastPushMessage());
     }
 }

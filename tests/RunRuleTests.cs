@@ -69,8 +69,8 @@ public class RunRuleTests : RunTest
     public void An_ad_plays_on_the_retry_panel_every_few_runs()
     {
         Online();
-        Player.SessionCountForAD = 2;
-        Player.ShowAdCount = 3;
+        Player.SessionCountForAD = 1;
+        Player.ShowAdCount = 2;
         StartRun();
         Crash();
         Click("ReviveClose");

@@ -52,7 +52,7 @@ namespace com.shephertz.app42.paas.sdk.csharp
         public Dictionary<string, string> DeviceTokens { get; set; } = new Dictionary<string, string>();
 
         public class ScoreRecord { public string Game { get; set; } public string User { get; set; } public double Value { get; set; } }
-        public class DocRecord { public string Id { get; set; } public string Json { get; set; } }
+        public class DocRecord { public string Json { get; set; } }
     }
 
     static class Server
@@ -85,10 +85,7 @@ namespace com.shephertz.app42.paas.sdk.csharp
 
 namespace com.shephertz.app42.paas.sdk.csharp.user
 {
-    public class User : App42Response
-    {
-        public string userName, email;
-    }
+    public class User : App42Response { }
 
     public class UserService
     {
@@ -99,7 +96,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.user
                 if (data.Users.ContainsKey(userName))
                     throw new App42Exception("The request parameters are invalid. Username '" + userName + "' already exists.", 2001);
                 data.Users[userName] = emailId;
-                return new User { userName = userName, email = emailId };
+                return new User();
             });
 
         public void GetUser(string userName, App42CallBack callBack) =>
@@ -107,7 +104,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.user
             {
                 if (userName == null || !data.Users.ContainsKey(userName))
                     throw new App42Exception("User by the name '" + userName + "' does not exist.", 2000);
-                return new User { userName = userName, email = data.Users[userName] };
+                return new User();
             });
     }
 }
@@ -116,7 +113,6 @@ namespace com.shephertz.app42.paas.sdk.csharp.game
 {
     public class Game : App42Response
     {
-        public string name;
         public List<Score> scoreList = new List<Score>();
         public IList<Score> GetScoreList() => scoreList;
 
@@ -139,7 +135,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.game
             {
                 if (string.IsNullOrEmpty(userName)) throw new App42Exception("The request parameters are invalid. userName can not be empty.", 1400);
                 data.Scores.Add(new ServerData.ScoreRecord { Game = gameName, User = userName, Value = gameScore });
-                return new Game { name = gameName, scoreList = { new Game.Score { userName = userName, value = gameScore } } };
+                return new Game { scoreList = { new Game.Score { userName = userName, value = gameScore } } };
             });
 
         static List<Game.Score> Ranking(ServerData data, string gameName) =>
@@ -152,7 +148,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.game
             {
                 List<Game.Score> ranking = Ranking(data, gameName);
                 if (ranking.Count == 0) throw new App42Exception("Scores for the game with the name '" + gameName + "' do not exist.", 3002);
-                return new Game { name = gameName, scoreList = ranking.Take(max).ToList() };
+                return new Game { scoreList = ranking.Take(max).ToList() };
             });
 
         public void GetUserRanking(string gameName, string userName, App42CallBack callBack) =>
@@ -160,7 +156,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.game
             {
                 Game.Score own = Ranking(data, gameName).FirstOrDefault(s => s.userName == userName);
                 if (own == null) throw new App42Exception("Scores for the user '" + userName + "' do not exist.", 3002);
-                return new Game { name = gameName, scoreList = { own } };
+                return new Game { scoreList = { own } };
             });
     }
 }
@@ -169,13 +165,12 @@ namespace com.shephertz.app42.paas.sdk.csharp.storage
 {
     public class Storage : App42Response
     {
-        public string dbName, collectionName;
         public List<JSONDocument> jsonDocList = new List<JSONDocument>();
         public IList<JSONDocument> GetJsonDocList() => jsonDocList;
 
         public class JSONDocument
         {
-            public string docId, jsonDoc;
+            public string jsonDoc;
             public string GetJsonDoc() => jsonDoc;
         }
     }
@@ -189,10 +184,9 @@ namespace com.shephertz.app42.paas.sdk.csharp.storage
             return docs;
         }
 
-        static Storage Answer(string dbName, string collectionName, IEnumerable<ServerData.DocRecord> docs) => new Storage
+        static Storage Answer(IEnumerable<ServerData.DocRecord> docs) => new Storage
         {
-            dbName = dbName, collectionName = collectionName,
-            jsonDocList = docs.Select(d => new Storage.JSONDocument { docId = d.Id, jsonDoc = d.Json }).ToList()
+            jsonDocList = docs.Select(d => new Storage.JSONDocument { jsonDoc = d.Json }).ToList()
         };
 
         static List<ServerData.DocRecord> Matching(ServerData data, string dbName, string collectionName, string key, string value)
@@ -207,9 +201,9 @@ namespace com.shephertz.app42.paas.sdk.csharp.storage
         public void InsertJSONDocument(string dbName, string collectionName, string json, App42CallBack callBack) =>
             Server.Request(callBack, data =>
             {
-                var doc = new ServerData.DocRecord { Id = Guid.NewGuid().ToString("N"), Json = json };
+                var doc = new ServerData.DocRecord { Json = json };
                 Collection(data, dbName, collectionName).Add(doc);
-                return Answer(dbName, collectionName, new[] { doc });
+                return Answer(new[] { doc });
             });
 
         public void FindAllDocuments(string dbName, string collectionName, App42CallBack callBack) =>
@@ -217,18 +211,18 @@ namespace com.shephertz.app42.paas.sdk.csharp.storage
             {
                 var docs = Collection(data, dbName, collectionName);
                 if (docs.Count == 0) throw new App42Exception("No document in the collection '" + collectionName + "' exists.", 2608);
-                return Answer(dbName, collectionName, docs);
+                return Answer(docs);
             });
 
         public void FindDocumentByKeyValue(string dbName, string collectionName, string key, string value, App42CallBack callBack) =>
-            Server.Request(callBack, data => Answer(dbName, collectionName, Matching(data, dbName, collectionName, key, value)));
+            Server.Request(callBack, data => Answer(Matching(data, dbName, collectionName, key, value)));
 
         public void UpdateDocumentByKeyValue(string dbName, string collectionName, string key, string value, string newJson, App42CallBack callBack) =>
             Server.Request(callBack, data =>
             {
                 var docs = Matching(data, dbName, collectionName, key, value);
                 foreach (var d in docs) d.Json = newJson;
-                return Answer(dbName, collectionName, docs);
+                return Answer(docs);
             });
     }
 }

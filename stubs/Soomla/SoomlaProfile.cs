@@ -19,14 +19,14 @@ namespace Soomla.Store
 
 namespace Soomla.Profile
 {
-    public enum Provider { FACEBOOK, TWITTER, GOOGLE }
+    public enum Provider { FACEBOOK }
 
-    public enum SocialActionType { UPDATE_STATUS, UPDATE_STORY, UPLOAD_IMAGE, GET_CONTACTS, GET_FEED, INVITE }
+    public enum SocialActionType { }
 
     public class UserProfile
     {
         public Provider Provider;
-        public string ProfileId, Username, FirstName, LastName, Email;
+        public string ProfileId, Username;
     }
 
     public static class ProfileEvents
@@ -61,11 +61,8 @@ namespace Soomla.Profile
                     ProfileEvents.OnLoginFailed(provider, "Login failed", payload);
                     return;
                 }
-                var profile = new UserProfile
-                {
-                    Provider = provider, ProfileId = "fb-" + SystemInfo.deviceUniqueIdentifier, Username = "LocalPlayer",
-                    FirstName = "Local", LastName = "Player", Email = "player@localhost"
-                };
+                string device = SystemInfo.deviceUniqueIdentifier;
+                var profile = new UserProfile { Provider = provider, ProfileId = "fb-" + device, Username = "Player-" + device };
                 loggedIn[provider] = profile;
                 ProfileEvents.OnLoginFinished(profile, payload);
             }, true);

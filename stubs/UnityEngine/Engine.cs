@@ -18,7 +18,6 @@ namespace UnityEngine
         public static float timeScale = 1f;
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float time => (float)scaled;
         public static double timeAsDouble => scaled;
         public static double unscaledTimeAsDouble => unscaled;
         public static int frameCount { get; private set; }
@@ -41,8 +40,8 @@ namespace UnityEngine
         }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
+    public enum TouchPhase { Began }
+    public enum KeyCode { Escape = 27 }
 
     public struct Touch
     {
@@ -102,7 +101,7 @@ namespace UnityEngine
         }
     }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
@@ -263,18 +262,17 @@ namespace UnityEngine
         public Vector2 velocity;
         public float angularVelocity;
         public float gravityScale = 1f;
-        public float mass = 1f;
         public bool isKinematic;
         public bool freezeRotation;
 
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
-            if (mode == ForceMode2D.Impulse) velocity += force / mass;
+            if (mode == ForceMode2D.Impulse) velocity += force;
         }
 
         public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force)
         {
-            if (mode == ForceMode2D.Impulse && !freezeRotation) angularVelocity += torque / mass;
+            if (mode == ForceMode2D.Impulse && !freezeRotation) angularVelocity += torque;
         }
     }
 
@@ -306,7 +304,6 @@ namespace UnityEngine
         public Collider2D collider { get; }
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
-        public Rigidbody2D rigidbody => collider.GetComponentInParent<Rigidbody2D>();
     }
 
     #endregion
@@ -324,7 +321,6 @@ namespace UnityEngine
     {
         [NonSerialized] readonly Dictionary<int, string> states = new Dictionary<int, string>();
         [NonSerialized] readonly Dictionary<int, float> weights = new Dictionary<int, float> { { 0, 1f } };
-        public float speed = 1f;
 
         public void Play(string stateName, int layer = -1) { states[Math.Max(layer, 0)] = stateName; }
         public void SetLayerWeight(int layer, float weight) { weights[layer] = weight; }
@@ -338,26 +334,17 @@ namespace UnityEngine
         public bool enabled = true;
     }
 
-    public class SpriteRenderer : Renderer
-    {
-        public Sprite sprite;
-        public Color color = Color.white;
-    }
+    public class SpriteRenderer : Renderer { }
 
     public class ParticleSystem : Component
     {
         public bool enableEmission = true;
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
     }
 
     /// <summary>A blank clip with a name.</summary>
     public class AudioClip : Object
     {
-        public float length;
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, length = lengthSamples / (float)frequency };
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) => new AudioClip { name = name };
     }
 
     /// <summary>Records what it is told to play.</summary>
@@ -371,14 +358,12 @@ namespace UnityEngine
         [NonSerialized] public readonly List<AudioClip> oneShots = new List<AudioClip>();
 
         public void Play() { isPlaying = clip != null; }
-        public void Stop() { isPlaying = false; }
         public void PlayOneShot(AudioClip oneShot, float volumeScale = 1f) { oneShots.Add(oneShot); }
     }
 
     /// <summary>An orthographic camera; Render draws nothing.</summary>
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
         public RenderTexture targetTexture;
         public float aspect => Screen.width / (float)Screen.height;
@@ -472,10 +457,7 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite { texture = texture, rect = rect, name = "Sprite" };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { name = "Sprite" };
     }
 
     #endregion
@@ -489,12 +471,10 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             fetch = Task.Run(() => new HttpClient(new HttpClientHandler { Proxy = WebRequest.DefaultWebProxy, UseProxy = WebRequest.DefaultWebProxy != null })
                 { Timeout = TimeSpan.FromSeconds(10) }.GetByteArrayAsync(url));
         }
 
-        public string url { get; }
         public bool isDone => fetch.IsCompleted;
         public Texture2D texture => new Texture2D(8, 8);
         public void Dispose() { }
@@ -550,13 +530,10 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public static class SceneManager
-    {
-        public static void LoadScene(string name) => Application.LoadLevel(name);
-    }
+    public static class SceneManager { }
 }
 
 namespace UnityEngine.SocialPlatforms
 {
-    public enum TimeScope { Today, Week, AllTime }
+    public enum TimeScope { }
 }

@@ -107,6 +107,5 @@ namespace UnityEngine.UI
     public class Scrollbar : Selectable
     {
         public float value;
-        public float size = 1f;
     }
 }
