@@ -43,6 +43,7 @@ public class BankUI : MonoBehaviour, IPointerClickHandler
         {
             PlayerData.GetInstance().Coins -= cost;
             PlayerData.GetInstance().Droplets += dropletReward;
+            SaveData.SaveProgress();
             EventManager.GetInstance().DispatchOnBankBuy(dropletReward, cost);
         }
         else

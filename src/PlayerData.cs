@@ -69,16 +69,21 @@ public class PlayerData
 		RollerBladesUpgrade = new PlayerUpgrades (PlayerUpgrades.PlayerUpgradesTypes.ROLLERBLADES, 250);
 		InvisibilityUpgrade = new PlayerUpgrades (PlayerUpgrades.PlayerUpgradesTypes.INVISIBILITY, 250);
 		MinimumUpgradeCost = 100;
-		Missions = new List<Mission> {
-			new Mission ("Run 500 m", Mission.MissionTypes.DISTANCE, 500, 5),
-			new Mission ("Crash into a forklift", Mission.MissionTypes.FORKLIFTS, 1, 1),
-			new Mission ("Get hit by a missile", Mission.MissionTypes.MISSILES, 1, 1),
-			new Mission ("Use 3 power-ups in a run", Mission.MissionTypes.POWERUPS, 3, 5),
-			new Mission ("Skate on rollerblades", Mission.MissionTypes.ROLLERBLADES, 1, 2),
-			new Mission ("Run with a shield", Mission.MissionTypes.SHIELDS, 1, 2),
-			new Mission ("Turn invisible", Mission.MissionTypes.INVISIBILITIES, 1, 2),
-			new Mission ("Pull chips with a magnet", Mission.MissionTypes.MAGNETS, 1, 2)
-		};
+		// A reset keeps the list that the missions panel holds, and clears what was met.
+		if (Missions != null) {
+			Missions.ForEach (m => m.IsUnlocked = false);
+		} else {
+			Missions = new List<Mission> {
+				new Mission ("Run 500 m", Mission.MissionTypes.DISTANCE, 500, 5),
+				new Mission ("Crash into a forklift", Mission.MissionTypes.FORKLIFTS, 1, 1),
+				new Mission ("Get hit by a missile", Mission.MissionTypes.MISSILES, 1, 1),
+				new Mission ("Use 3 power-ups in a run", Mission.MissionTypes.POWERUPS, 3, 5),
+				new Mission ("Skate on rollerblades", Mission.MissionTypes.ROLLERBLADES, 1, 2),
+				new Mission ("Run with a shield", Mission.MissionTypes.SHIELDS, 1, 2),
+				new Mission ("Turn invisible", Mission.MissionTypes.INVISIBILITIES, 1, 2),
+				new Mission ("Pull chips with a magnet", Mission.MissionTypes.MAGNETS, 1, 2)
+			};
+		}
 		RecentlyUnlockedMissions = new List<Mission> ();
 		PlayedBankTutorial = false;
 		PlayedUpgradeTutorial = false;

@@ -173,7 +173,12 @@ public class ProfileManager
 	public void SubmitScore(int _score)
 	{
 		scoreBoardService.SaveUserScore(GameName, PlayerData.GetInstance().UserName, _score, new App42Answer(
-			_response => Debug.Log("Score submitted: " + _score),
+			_response => {
+				Debug.Log("Score submitted: " + _score);
+				LeaderBoardPlayer player = PlayerData.GetInstance().LeaderBoardPlayer;
+				if (player != null)
+					player.Distance = Math.Max(player.Distance, _score);
+			},
 			_exception => Debug.Log(_exception.Message)));
 	}
 

@@ -62,6 +62,7 @@ public class MenuTests : GameTest
         Click("MessageClose");
         Assert.Equal("150", Text("BankChips"));
         Assert.Equal("5", Text("BankDroplets"));
+        Assert.Equal((150, 5), (PlayerPrefs.GetInt("Coins"), PlayerPrefs.GetInt("Droplets")));
     }
 
     [Fact]
@@ -142,6 +143,9 @@ public class MenuTests : GameTest
         Player.Missions[0].IsUnlocked = true;
         Joined();
         Load(Scenes.Menu);
+        Click("Missions");
+        Click("MissionsClose");
+        Run(0.6f);
         Click("Settings");
         Click("Reset");
         Assert.Equal("All progress will be lost!", Text("ConfirmationText"));
@@ -152,6 +156,8 @@ public class MenuTests : GameTest
         Assert.Equal(0, PlayerPrefs.GetInt("Coins", -1));
         Run(0.6f);
         Assert.False(Shown("ConfirmationPanel"));
+        Click("Missions");
+        Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<MissionUI>(), r => r.Check.activeSelf);
     }
 
     [Fact]

@@ -213,6 +213,16 @@ public class RunTests : RunTest
         Assert.Equal(best, PlayerPrefs.GetInt("HighScore"));
         Assert.True(Shown("RetryPanel"));
         Assert.Equal("Run: " + best + " m", Text("RetryDistance"));
+        Assert.Equal(best, Player.LeaderBoardPlayer.Distance);
+        var sent = new System.Collections.Generic.List<string>();
+        Host.Logged += sent.Add;
+        Click("Retry");
+        Run(0.6f);
+        Crash();
+        Click("ReviveClose");
+        Run(1.1f);
+        Host.Logged -= sent.Add;
+        Assert.DoesNotContain(sent, l => l.StartsWith("Score"));
         ProfileManager.GetInstance.ShowPlayer();
         Run(0.1f);
         Assert.Equal(best, Player.LeaderBoardPlayer.Distance);
