@@ -47,6 +47,12 @@ namespace Example
                 case "click":
                     if (!Host.Click(arg)) return "  no such object on screen";
                     break;
+                case "type":
+                    string[] typed = arg.Split(' ', 2);
+                    UnityEngine.UI.InputField field = GameObject.Find(typed[0])?.GetComponent<UnityEngine.UI.InputField>();
+                    if (field == null) return "  no such field on screen";
+                    field.text = typed.Length > 1 ? typed[1] : string.Empty;
+                    break;
                 case "tap": Host.Tap(); break;
                 case "key": Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), arg)); break;
                 case "wait":
@@ -60,7 +66,7 @@ namespace Example
                     break;
                 case "pause": Host.Pause(); break;
                 case "show": return Show();
-                default: return "  unknown action (click NAME, tap, key KEY, wait SECONDS, touch TAG, land, pause, show)";
+                default: return "  unknown action (click NAME, type NAME TEXT, tap, key KEY, wait SECONDS, touch TAG, land, pause, show)";
             }
             Host.Step();
             return null;
