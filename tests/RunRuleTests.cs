@@ -8,18 +8,6 @@ using Xunit;
 
 public class RunRuleTests : RunTest
 {
-    static readonly List<string> log = new List<string>();
-
-    static RunRuleTests()
-    {
-        Host.Logged += log.Add;
-    }
-
-    public RunRuleTests()
-    {
-        log.Clear();
-    }
-
     static BaseProceduralObject PlatformAhead() =>
         Game.GameObjsManager.Platforms.Where(p => p.activeSelf).OrderBy(p => p.transform.position.x).Last().GetComponent<BaseProceduralObject>();
 

@@ -1,6 +1,7 @@
 // The run's helpers: GameScene's shared instance and runner, objects of the pools put in the
 // runner's way as the generators would, and waiting for what the run brings.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -10,6 +11,18 @@ public abstract class RunTest : GameTest
     protected static GameData Game => GameData.GetInstance();
     protected static Transform Runner => Game.MainAgent.PlayerTransform;
     protected static Animator Looks => Game.MainAgent.Agent.GetComponent<Animator>();
+    /// <summary>What the game logged since the test began or the log was last cleared.</summary>
+    protected static readonly List<string> log = new List<string>();
+
+    static RunTest()
+    {
+        Host.Logged += log.Add;
+    }
+
+    protected RunTest()
+    {
+        log.Clear();
+    }
 
     /// <summary>An object of the pools, put in the runner's way as the generators would.</summary>
     protected static GameObject Place(string name, float ahead = 3f, float? y = null)

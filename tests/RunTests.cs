@@ -214,15 +214,13 @@ public class RunTests : RunTest
         Assert.True(Shown("RetryPanel"));
         Assert.Equal("Run: " + best + " m", Text("RetryDistance"));
         Assert.Equal(best, Player.LeaderBoardPlayer.Distance);
-        var sent = new System.Collections.Generic.List<string>();
-        Host.Logged += sent.Add;
+        log.Clear();
         Click("Retry");
         Run(0.6f);
         Crash();
         Click("ReviveClose");
         Run(1.1f);
-        Host.Logged -= sent.Add;
-        Assert.DoesNotContain(sent, l => l.StartsWith("Score"));
+        Assert.DoesNotContain(log, l => l.StartsWith("Score"));
         ProfileManager.GetInstance.ShowPlayer();
         Run(0.1f);
         Assert.Equal(best, Player.LeaderBoardPlayer.Distance);
