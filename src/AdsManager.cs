@@ -35,7 +35,7 @@ public class AdsManager : MonoBehaviour
     // Watch ad on Start Game screen for rewarding the player additional coins.
     public void WatchAdInBank()
     {
-        if (!Advertisement.isReady())
+        if (!Advertisement.IsReady())
         {
             OnADFailUI();
             return;
@@ -62,7 +62,7 @@ public class AdsManager : MonoBehaviour
     // Watch ad on Game screen for reviving player.
     public void WatchAdForRevive()
     {
-        if (!Advertisement.isReady())
+        if (!Advertisement.IsReady())
         {
             OnADFailUI();
             return;

@@ -366,6 +366,8 @@ public class Agent : BaseAgent
                 currentPlayerPlatform = _collision.transform.GetComponentInParent<BaseProceduralObject>();
 
         }
+        if (isGameOver)
+            return;
         if (_collision.collider.tag == "Vehicle" || _collision.collider.tag == "Box")
         {
             if (_collision.collider.tag == "Vehicle")

@@ -127,6 +127,12 @@ public class AgentRollerBlades: BaseAgent
     {
         if (!isJumpButtonPressed) return;
 
+        if (!canJump)
+        {
+            isJumpButtonPressed = false;
+            return;
+        }
+
         // A press made while already in JUMP is still consumed at the end, so it is discarded
         // instead of being saved for later.
         if (playerState != PlayerStates.JUMP)

@@ -178,7 +178,7 @@ public class GameUI : MonoBehaviour {
 			return false;
 		}
 
-		if (coins > cost) {
+		if (coins >= cost) {
 			return true;
 		}
 

@@ -42,6 +42,9 @@ public class JoinLeaderboardPanel : BasePanel
 		if(ex.Contains (searchWord)) {
 			userNameError.text = "Username already exists! Try \"" + suggestedUserName + "\"";
 			messagePanelAuto.OnClose ();
+		} else {
+			userNameError.text = ex;
+			messagePanelAuto.OnClose ();
 		}
 	}
 	private void OnSignedUp ()

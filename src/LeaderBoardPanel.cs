@@ -145,7 +145,7 @@ public class LeaderboardPanel : BasePanel {
 		
 		yield return www;
 		
-		if (www.isDone)
+		if (www.isDone && string.IsNullOrEmpty(www.error))
 		{
 			image.sprite = Sprite.Create(www.texture, new Rect(0f, 0f, www.texture.width, www.texture.height), new Vector2());
 		}

@@ -217,14 +217,14 @@ public class MainMenu : MonoBehaviour
 	{
 		if (!upgradeReadyIcon.activeInHierarchy)
 		{
-			if (PlayerData.GetInstance ().Coins >= PlayerData.GetInstance ().MinimumUpgradeCost)
+			if (PlayerData.GetInstance ().MinimumUpgradeCost >= 0 && PlayerData.GetInstance ().Coins >= PlayerData.GetInstance ().MinimumUpgradeCost)
 			{
 				upgradeReadyIcon.SetActive (true);
 			}
 		}
 		else
 		{
-			if (PlayerData.GetInstance ().Coins < PlayerData.GetInstance ().MinimumUpgradeCost)
+			if (PlayerData.GetInstance ().MinimumUpgradeCost < 0 || PlayerData.GetInstance ().Coins < PlayerData.GetInstance ().MinimumUpgradeCost)
 			{
 				upgradeReadyIcon.SetActive (false);
 			}

@@ -44,7 +44,7 @@ public class Platform : BaseProceduralObject
 		for (int i = 0; i < connectingObjects.Count; ++i)
 		{
 			if (height > 0) {
-				if (connectingObjects [1].ObjectType == "Elevator")
+				if (connectingObjects [connectingObjects.Count - 1].ObjectType == "Elevator")
 					return;
 			} else {
 				if (connectingObjects [i].ObjectType == "Elevator")

@@ -141,6 +141,8 @@ public class SettingsPanel : BasePanel
 
 	void OnReset ()
 	{
+		confirmationPanel.YesButton.onClick.RemoveAllListeners ();
+		confirmationPanel.NoButton.onClick.RemoveAllListeners ();
 		SaveData.ClearProgress ();
         PlayerData.GetInstance().GameCount++;
         MenuData.GetInstance().TimeBonusHandler.Initialize();

@@ -190,7 +190,7 @@ public class UpgradePanel : BasePanel
 
         for (int i = 0; i < upgrades.Count; i++)
         {
-            if (upgrades[i].CurrentUpgradeCost < lowestCost)
+            if (upgrades[i].CurrentLevel != upgrades[i].MaxLevel && upgrades[i].CurrentUpgradeCost < lowestCost)
             {
                 lowestCost = upgrades[i].CurrentUpgradeCost;
             }

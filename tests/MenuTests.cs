@@ -181,6 +181,12 @@ public class MenuTests : GameTest
         Online();
         Load(Scenes.Menu);
         Assert.True(Shown("JoinLeaderboardPanel"));
+        InputField name = GameObject.Find("NameField").GetComponent<InputField>();
+        name.text = "";
+        Click("Join");
+        Run(0.6f);
+        Assert.Equal(("The request parameters are invalid. userName can not be empty.", false), (Text("UserNameError"), Shown("WaitPanel")));
+        name.text = "Runner";
         Click("Join");
         Run(0.6f);
         Assert.Equal("Runner", Player.UserName);
@@ -212,12 +218,14 @@ public class MenuTests : GameTest
         Assert.Equal(new[] { "500m", "200m" }, rows.Select(r => r.DistanceText.text));
         Assert.True(rows[0].HardDrive.activeSelf && !rows[1].HardDrive.activeSelf);
         Assert.False(Shown("Loading"));
-        for (int i = 0; i < 100 && rows[0].ProfileImage.sprite == null; i++)
+        // Ace's picture is asked of Facebook, which the phone's network can't reach: the failed
+        // download leaves the image as it was.
+        for (int i = 0; i < 50 && rows[0].ProfileImage.sprite == null; i++)
         {
             System.Threading.Thread.Sleep(20);
             Host.Step();
         }
-        Assert.NotNull(rows[0].ProfileImage.sprite);
+        Assert.Null(rows[0].ProfileImage.sprite);
         Assert.Null(rows[1].ProfileImage.sprite);
     }
 

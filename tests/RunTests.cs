@@ -75,6 +75,13 @@ public class RunTests : RunTest
             var platform = drop.GetComponent<BaseProceduralObject>().ConnectingObjects[0];
             Assert.InRange(drop.transform.position.x, platform.transform.position.x - 1f, platform.EndPoint.position.x + 1f);
         }
+        Platform lone = pools.Platforms.Select(p => p.GetComponent<Platform>()).First(p => p.ObjectType == "SpacePlatform" && !p.gameObject.activeSelf);
+        lone.Initialize();
+        lone.ConnectingObjects.Add(pools.Elevators[0].GetComponent<BaseProceduralObject>());
+        Game.LevelBaseHeight = 100f;
+        int drops = pools.Coins.Concat(pools.PowerUps).Count(d => d.activeSelf);
+        lone.GenerateDrops();
+        Assert.Equal(drops, pools.Coins.Concat(pools.PowerUps).Count(d => d.activeSelf));
     }
 
     [Fact]

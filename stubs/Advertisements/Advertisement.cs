@@ -20,7 +20,6 @@ namespace UnityEngine.Advertisements
 
         public static void Initialize(string gameId) { isInitialized = true; }
         public static bool IsReady() => isInitialized && Application.internetReachability != NetworkReachability.NotReachable;
-        public static bool isReady() => IsReady();
         public static void Show(string zoneId) => Show(zoneId, null);
 
         public static void Show(string zoneId, ShowOptions options)

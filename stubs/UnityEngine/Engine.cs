@@ -476,6 +476,7 @@ namespace UnityEngine
         }
 
         public bool isDone => fetch.IsCompleted;
+        public string error => fetch.IsFaulted ? fetch.Exception.InnerException.Message : null;
         public Texture2D texture => new Texture2D(8, 8);
         public void Dispose() { }
     }
