@@ -122,7 +122,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.game
             public double value;
             public string rank;
             public string GetUserName() => userName;
-                public double GetValue() => value;
+            public double GetValue() => value;
             public string GetRank() => rank;
         }
     }
