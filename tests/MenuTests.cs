@@ -1,4 +1,4 @@
-// One test a job of MenuScene (J1 to J15), each started as the player starts it.
+// One test for each thing the player does in MenuScene, each started as the player starts it.
 using System;
 using System.IO;
 using System.Linq;
@@ -17,7 +17,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J1_Menu_start_loads_progress_into_the_HUD_and_plays_the_strips_intro()
+    public void Menu_start_loads_progress_into_the_HUD_and_plays_the_strips_intro()
     {
         Player.Coins = 150;
         Player.Droplets = 7;
@@ -38,7 +38,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J2_Play_hides_itself_and_loads_the_run_a_second_later()
+    public void Play_hides_itself_and_loads_the_run_a_second_later()
     {
         Load(Scenes.Menu);
         Click("Play");
@@ -50,7 +50,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J3_Bank_offer_buys_droplets_for_chips_with_a_message()
+    public void Bank_offer_buys_droplets_for_chips_with_a_message()
     {
         Player.Coins = 250;
         Joined();
@@ -66,7 +66,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J4_A_watched_ad_in_the_bank_gives_50_chips_and_saves_them()
+    public void A_watched_ad_in_the_bank_gives_50_chips_and_saves_them()
     {
         Online();
         Joined();
@@ -82,7 +82,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J5_An_upgrade_level_is_bought_for_its_cost()
+    public void An_upgrade_level_is_bought_for_its_cost()
     {
         Player.Coins = 300;
         Joined();
@@ -100,7 +100,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J6_Missions_lists_every_mission_done_or_with_its_reward()
+    public void Missions_lists_every_mission_done_or_with_its_reward()
     {
         Player.Missions[1].IsUnlocked = true;
         Joined();
@@ -115,7 +115,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J7_Sound_toggle_is_saved_and_obeyed_by_the_sound_manager()
+    public void Sound_toggle_is_saved_and_obeyed_by_the_sound_manager()
     {
         Joined();
         Load(Scenes.Menu);
@@ -137,7 +137,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J8_Reset_after_confirmation_erases_the_progress()
+    public void Reset_after_confirmation_erases_the_progress()
     {
         Player.Coins = 900;
         Player.Missions[0].IsUnlocked = true;
@@ -161,7 +161,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J9_Time_bonus_counts_down_then_gives_its_droplets()
+    public void Time_bonus_counts_down_then_gives_its_droplets()
     {
         Joined();
         Load(Scenes.Menu);
@@ -176,7 +176,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J10_Join_the_leaderboard_with_a_free_name()
+    public void Join_the_leaderboard_with_a_free_name()
     {
         Online();
         Load(Scenes.Menu);
@@ -195,7 +195,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J11_Leaderboard_shows_the_players_row_and_the_top_players()
+    public void Leaderboard_shows_the_players_row_and_the_top_players()
     {
         Online();
         Joined("Runner");
@@ -230,7 +230,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J12_Bank_tutorial_at_100_chips_locks_the_other_buttons()
+    public void Bank_tutorial_at_100_chips_locks_the_other_buttons()
     {
         Player.Coins = 100;
         Joined();
@@ -249,7 +249,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J13_Escape_asks_to_quit_and_Yes_quits()
+    public void Escape_asks_to_quit_and_Yes_quits()
     {
         Load(Scenes.Menu);
         Host.Key(KeyCode.Escape);
@@ -260,7 +260,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J14_A_hand_entered_score_reaches_the_leaderboard()
+    public void A_hand_entered_score_reaches_the_leaderboard()
     {
         Online();
         Joined();
@@ -278,7 +278,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J15_The_device_registers_for_push_and_a_push_to_it_arrives()
+    public void The_device_registers_for_push_and_a_push_to_it_arrives()
     {
         Online();
         Load(Scenes.Menu);

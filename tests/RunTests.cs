@@ -1,5 +1,5 @@
-// One test a job of GameScene (J16 to J32), each started as the player starts it: the scene load,
-// a tap, a click, a key, or a contact that physics would report.
+// One test for each thing the player does in GameScene, each started as the player starts it: the
+// scene load, a tap, a click, a key, or a contact that physics would report.
 using System;
 using System.IO;
 using System.Linq;
@@ -12,7 +12,7 @@ using Xunit;
 public class RunTests : RunTest
 {
     [Fact]
-    public void J16_The_run_moves_at_level_speed_and_the_world_is_made_ahead()
+    public void The_run_moves_at_level_speed_and_the_world_is_made_ahead()
     {
         StartRun();
         Assert.Equal(Game.DesiredLevelSpeed, Game.LevelSpeed);
@@ -29,7 +29,7 @@ public class RunTests : RunTest
     }
 
     [Fact]
-    public void J17_Taps_jump_then_double_jump_and_landing_runs_again()
+    public void Taps_jump_then_double_jump_and_landing_runs_again()
     {
         StartRun();
         Rigidbody2D body = Runner.GetComponent<Rigidbody2D>();
@@ -52,7 +52,7 @@ public class RunTests : RunTest
     }
 
     [Fact]
-    public void J18_Obstacles_chips_and_power_ups_are_placed_on_the_platforms()
+    public void Obstacles_chips_and_power_ups_are_placed_on_the_platforms()
     {
         StartRun();
         GameObjectsManager pools = Game.GameObjsManager;
@@ -85,7 +85,7 @@ public class RunTests : RunTest
     }
 
     [Fact]
-    public void J19_A_chip_is_counted_with_its_sound_and_hidden()
+    public void A_chip_is_counted_with_its_sound_and_hidden()
     {
         StartRun();
         AudioSource effects = GameObject.Find("SoundManager").GetComponents<AudioSource>()[1];
@@ -98,7 +98,7 @@ public class RunTests : RunTest
     }
 
     [Fact]
-    public void J20_A_shield_breaks_what_it_meets_and_flickers_before_it_ends()
+    public void A_shield_breaks_what_it_meets_and_flickers_before_it_ends()
     {
         StartRun();
         Place("Shield");
@@ -121,7 +121,7 @@ public class RunTests : RunTest
     }
 
     [Fact]
-    public void J21_The_jetpack_flies_on_taps_and_lands_back_on_foot_at_the_marker()
+    public void The_jetpack_flies_on_taps_and_lands_back_on_foot_at_the_marker()
     {
         Player.JetPacksUsed = 1;
         StartRun();
@@ -148,7 +148,7 @@ public class RunTests : RunTest
     }
 
     [Fact]
-    public void J22_The_elevator_rides_the_runner_to_another_level_and_back_on_foot()
+    public void The_elevator_rides_the_runner_to_another_level_and_back_on_foot()
     {
         StartRun();
         string region = null;
@@ -164,7 +164,7 @@ public class RunTests : RunTest
     }
 
     [Fact]
-    public void J23_A_crash_ends_the_run_with_the_death_cam_and_the_revive_panel()
+    public void A_crash_ends_the_run_with_the_death_cam_and_the_revive_panel()
     {
         Player.HighScore = 40;
         StartRun();
@@ -180,7 +180,7 @@ public class RunTests : RunTest
     }
 
     [Fact]
-    public void J24_Reviving_with_droplets_costs_more_each_time()
+    public void Reviving_with_droplets_costs_more_each_time()
     {
         Player.Droplets = 5;
         StartRun();
@@ -202,7 +202,7 @@ public class RunTests : RunTest
     }
 
     [Fact]
-    public void J25_After_the_run_the_takings_and_best_are_saved_and_sent()
+    public void After_the_run_the_takings_and_best_are_saved_and_sent()
     {
         Online();
         Player.UserName = "Runner";
@@ -234,7 +234,7 @@ public class RunTests : RunTest
     }
 
     [Fact]
-    public void J26_Retry_loads_a_new_run_and_the_menu_button_the_menu()
+    public void Retry_loads_a_new_run_and_the_menu_button_the_menu()
     {
         StartRun();
         Crash();
@@ -253,7 +253,7 @@ public class RunTests : RunTest
     }
 
     [Fact]
-    public void J27_Pause_stops_time_and_resume_restarts_it()
+    public void Pause_stops_time_and_resume_restarts_it()
     {
         StartRun();
         Click("Pause");
@@ -275,7 +275,7 @@ public class RunTests : RunTest
     }
 
     [Fact]
-    public void J28_The_ghost_of_the_next_higher_score_runs_past_and_the_next_one_follows()
+    public void The_ghost_of_the_next_higher_score_runs_past_and_the_next_one_follows()
     {
         Online();
         StoreScores(("Ace", 150), ("Zed", 900));
@@ -289,7 +289,7 @@ public class RunTests : RunTest
     }
 
     [Fact]
-    public void J29_The_first_run_teaches_tap_and_double_tap()
+    public void The_first_run_teaches_tap_and_double_tap()
     {
         Load(Scenes.Game);
         Run(4f);
@@ -310,7 +310,7 @@ public class RunTests : RunTest
     }
 
     [Fact]
-    public void J30_A_mission_met_during_the_run_is_unlocked_saved_and_announced()
+    public void A_mission_met_during_the_run_is_unlocked_saved_and_announced()
     {
         StartRun();
         Place("Magnet");
@@ -324,7 +324,7 @@ public class RunTests : RunTest
     }
 
     [Fact]
-    public void J31_Sharing_sends_the_score_with_the_death_cam_picture()
+    public void Sharing_sends_the_score_with_the_death_cam_picture()
     {
         Online();
         Player.HighScore = 64;
@@ -342,7 +342,7 @@ public class RunTests : RunTest
     }
 
     [Fact]
-    public void J32_Inviting_friends_signs_in_to_Facebook_first()
+    public void Inviting_friends_signs_in_to_Facebook_first()
     {
         Online();
         StartRun();

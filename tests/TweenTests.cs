@@ -1,4 +1,4 @@
-// J33: the tween demos kept in the project, in a scene of the few objects they look for.
+// The tween demos kept in the project, in a scene of the few objects they look for.
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -7,7 +7,7 @@ using static Example.Kit;
 public class TweenTests : GameTest
 {
     [Fact]
-    public void J33_The_tween_demos_move_rotate_scale_and_cancel_their_objects()
+    public void The_tween_demos_move_rotate_scale_and_cancel_their_objects()
     {
         UIExampleCS ui = null;
         TempTestingCancel cancel = null;
